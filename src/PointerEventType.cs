@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// internal limits this enum to its own assembly.
+/// </summary>
+internal enum PointerEventType {    
+    PointerDown, PointerUp, Click
+}

@@ -1,0 +1,6 @@
+public enum eActiveMode
+{
+  all_modes,
+  solo_singleplayer,
+  solo_multiplayer
+}

@@ -1,0 +1,41 @@
+/// <summary>
+/// MaxDriver is kept last so its value, 33, equals the number of drivers. Add new drivers above it,
+/// or every index past the insertion point shifts.
+/// </summary>
+public enum eDriver
+{
+	DriverMale1,
+	DriverMale2,
+	DriverMale3,
+	DriverFemale1,
+	DriverFemale2,
+	DriverMale4,
+	DriverMale5,
+	DriverMale6,
+	DriverMale7,
+	DriverMale8,
+	DriverMale9,
+	DriverFemale3,
+	DriverFemale4,
+	DriverFemale5,
+	DriverFemale6,
+	DriverMale10,
+	DriverMale11,
+	DriverFemale7,
+	DriverFemale8,
+	DriverFemale9,
+	DriverFemale10,
+	DriverFemale11,
+	DriverFemale12,
+	DriverFemale13,
+	DriverFemale14,
+	DriverFemale15,
+	DriverFemaleAzuka,
+	DriverMale12,
+	DriverMale13,
+	DriverMale14,
+	DriverMale15,
+	DriverMaleBadBunny,
+	DriverMaleAstronaut,
+	MaxDriver
+}

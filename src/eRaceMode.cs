@@ -1,0 +1,9 @@
+/// <summary>
+/// RaceIA is 0, the default race mode.
+/// </summary>
+public enum eRaceMode
+{
+	RaceIA,
+	Quickmatch,
+	RaceFBChallenge
+}

@@ -1,0 +1,10 @@
+public enum eWeather
+{
+	/// <summary>
+	/// cleared is 0, the default weather.
+	/// </summary>
+	cleared,
+	storm,
+	fog,
+	snow
+}
