@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using VELMENIX.Util;
-using VELMENIX.BX.Internal;
 
 /// <summary>
 /// Base user record. Id, name and picture change only through protected internal setters, so only

@@ -111,7 +111,7 @@ public class ArmController : MonoBehaviour
 
 	public void animationBrake()
 	{
-		if (gameObject.activeSelf && Game.Instance.getGameState() == GameState.MatchInProgress) 
+		if (gameObject.activeSelf && Game.Instance.getGameState() == eGameState.play) 
 		{
 			if(!_inCambio)
 			{
@@ -127,7 +127,7 @@ public class ArmController : MonoBehaviour
 
 	public void animationAccelerate()
 	{
-		if (gameObject.activeSelf && Game.Instance.getGameState() == GameState.MatchInProgress) 
+		if (gameObject.activeSelf && Game.Instance.getGameState() == eGameState.play) 
 		{
 			if(!_inCambio)
 			{
@@ -142,7 +142,7 @@ public class ArmController : MonoBehaviour
 
 	public void animationCambio()
 	{
-		if (gameObject.activeSelf && Game.Instance.getGameState() == GameState.MatchInProgress) 
+		if (gameObject.activeSelf && Game.Instance.getGameState() == eGameState.play) 
 		{
 			// Shift releases throttle and locks the right arm for 1 s via _inCambio, so brake and
 			// throttle calls don't override it.
@@ -157,7 +157,7 @@ public class ArmController : MonoBehaviour
 
 	public void animationReset()
 	{
-		if (gameObject.activeSelf && Game.Instance.getGameState() == GameState.MatchInProgress)
+		if (gameObject.activeSelf && Game.Instance.getGameState() == eGameState.play)
 		{
 			if(!_inCambio)
 			{	

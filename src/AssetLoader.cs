@@ -1,5 +1,4 @@
 using UnityEngine;
-using OneSignalPush.MiniJSON;
 
 
 using Facebook.Unity;
@@ -12,8 +11,6 @@ using UnityEngine.SocialPlatforms;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine.UI;
 using System.Diagnostics;
-using BridaDex.Moto.iTunesReceipt;
-using Stores;
 using UnityEngine.Purchasing;
 using Debug = UnityEngine.Debug;
 using VELMENIX.Util;

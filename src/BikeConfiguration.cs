@@ -18,7 +18,7 @@ public class BikeConfiguration {
     public eBike GetBike() 
     {
         // Key "C" holds the selected bike; it defaults to Bike1.
-        return (eBike)PlayerPrefs.GetInt("C", (int)eBike.Bike1);
+        return (eBike)PlayerPrefs.GetInt("C", (int)eBike.Vespa);
     }
 
     public void SetBike(eBike pType) 

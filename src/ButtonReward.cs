@@ -32,13 +32,13 @@ public class ButtonReward : MonoBehaviour
     /// </summary>
     private void SetRewardButton()
     {
-        bool available = !_viewingVideoReward && BxWrapper.Instance.IsRewardedAdAvailable();
+        bool available = !_viewingVideoReward && BxWrapper.Instance.IsRewardedAdAvailableToShow();
         _buttonVideo.SetActive(available);
     }
 
     private void SetTexts()
     {
-        _quantity.text = PushiapManager.Instance.GetRewardPack().ToString();
+        _quantity.text = PushiapManager.Instance.GetPackCoins(eStoreId.PackRewarded).ToString();
     }
 
     public void WatchVideo()

@@ -317,7 +317,7 @@ public class ButtonStoreObj : MonoBehaviour
 			}
 			else
 			{
-				MyStore.Instance.GiveCoins(_coins);
+				MyStore.Instance.GiveCoins(_coins, eCurrency.coin1);
 			}
 			RefreshStore();
 			GuiManager.Instance.AddGui("UiGenericPopUp").GetComponent<UIGenericPopUp>().SetProperties(ePopUpType.Notification, Language.LanguageSettings.GetString("txtBuySucces"), Language.LanguageSettings.GetString("txtBuyDescription"));
@@ -338,7 +338,7 @@ public class ButtonStoreObj : MonoBehaviour
 			_viewingVideoReward = false;
 			if (value)
 			{
-				MyStore.Instance.GiveCoins(_coins);
+				MyStore.Instance.GiveCoins(_coins, eCurrency.coin1);
 				GuiManager.Instance.AddGui("UiGenericPopUp").GetComponent<UIGenericPopUp>().SetProperties(ePopUpType.Notification, Language.LanguageSettings.GetString("txtPackRewarded"), Language.LanguageSettings.GetString("txtRewardedOK"), RewardedAdPopupCallback);
 			}
 			else

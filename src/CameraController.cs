@@ -204,7 +204,7 @@ public class CameraController : MonoBehaviour
             
             // The first-person sway is applied only during active gameplay, so menus and intro
             // states keep a static offset.
-            if (_cameraType == eCamara.CamaraFirstPerson && _target != null && _bikecontroller != null && Game.Instance.getGameState() == Game.eGameState.game)
+            if (_cameraType == eCamara.CamaraFirstPerson && _target != null && _bikecontroller != null && Game.Instance.getGameState() == eGameState.play)
             {
                 Xpot = calcFPLateralPosition(Xpot, dt);
                 Vector2 vertFPPOSxz = calcFPVerticalPosition(Ypot, Zpot, dt);

@@ -595,7 +595,7 @@ public class CarController : MonoBehaviour{
 			_velocidad.z += _nitro.NitroForce * dt * 10.0f;
 		}
 		if(_inGame){
-			if(_nitro.NitroForce > 0 && (global::Game.Instance.getGameState() == eGameState.GAME))
+			if(_nitro.NitroForce > 0 && (global::Game.Instance.getGameState() == eGameState.play))
 			{
 				SoundController.playBackNitroSound ();
 			}else

@@ -3,10 +3,8 @@ using VELMENIX;
 using VELMENIX.ChallangeMatchmaking;
 using VELMENIX.Social;
 using VELMENIX.Social.Model;
-using VELMENIX.Rtx;
 using VELMENIX.Util;
 using VELMENIX.ChallangeMatchmaking.Model;
-using VELMENIX.Analytics;
 using System.Collections;
 using System;
 using System.Collections.Generic;
@@ -27,6 +25,9 @@ public class ChallengesWebService : MonoBehaviour
 
     [SerializeField]
     float _timeout = 15.0f;
+
+    [SerializeField]
+    string _internetCheckUrl = "http://www.google.com";
     string _FacebookID = string.Empty;
 
     // DEBUG
@@ -245,7 +246,7 @@ public class ChallengesWebService : MonoBehaviour
         int result_version = 4;
         // A win for the challenged player is sent as PLAYER1WIN because the stats call lists
         // Player2 first.
-        ChallengeResultType r1 = challengedwin ? ChallengeResultType.PLAYER1WIN : ChallengeResultType.PLAYER2WIN;
+        ChallengeResultType r1 = challengedwin ? ChallengeResultType.Win : ChallengeResultType.Defeat;
         UnityEngine.Debug.Log("ChallengeResultType p2id=" + challenge.Player2.PlayerId + " p2result=" + r1.ToString());
 
 
@@ -439,7 +440,7 @@ public class ChallengesWebService : MonoBehaviour
 
     IEnumerator iWWW()
     {
-        AsyncInternetCheck.StartAsync("http://www.google.com");
+        AsyncInternetCheck.StartAsync(_internetCheckUrl);
         bool noInternet = true;
         bool noTimeOut = true;
         while (noInternet && noTimeOut)

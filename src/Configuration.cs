@@ -25,9 +25,12 @@ public class Configuration {
 	private bool _OpenFromNotificationShowed = false;
 	private bool _openFromDynamicLink = false;
 
-	private eDriver _lastDriverViewed = eDriver.Machine;
+	private eDriver _lastDriverViewed = eDriver.DriverMale1;
 
 	private Dictionary<string, string> keyList = new Dictionary<string, string>();
+
+	// The page GetInternetConnectionAvailable opens (a host may point it elsewhere).
+	public static string InternetCheckUrl = "http://www.google.com";
 
 	public Configuration()
 	{
@@ -125,7 +128,7 @@ public class Configuration {
     
 	public eDriver getDriverType()
 	{
-		eDriver driverType=(eDriver)PlayerPrefs.GetInt("PlayerConductor",(int)eDriver.Ken);
+		eDriver driverType=(eDriver)PlayerPrefs.GetInt("PlayerConductor",(int)eDriver.DriverMale1);
 		return driverType;
 	}
 
@@ -155,7 +158,7 @@ public class Configuration {
 	public eCamara getCamara()
 	{
 		eCamara value;
-		value=(eCamara)PlayerPrefs.GetInt("Camara",(int)eCamara.CamaraRearView);
+		value=(eCamara)PlayerPrefs.GetInt("Camara",(int)eCamara.CamaraNear);
 		return value;
 	}
     
@@ -328,7 +331,7 @@ public class Configuration {
 	{
 		keyList.Add(Common.keyCar, "i" + (int)Bike.GetBike());
 
-		for (int i = 0; i < (int)eBike.Last; i++)
+		for (int i = 0; i < (int)eBike.MaxCars; i++)
 		{
 			Color l_Color = Bike.GetCarColorRGB((eBike)i);
 			
@@ -393,7 +396,7 @@ public class Configuration {
 
 	public MenuTutorial.eTutorialState GetTutorialState()
 	{
-		return (MenuTutorial.eTutorialState)PlayerPrefs.GetInt(Common.keyTutorialState, (int)MenuTutorial.eTutorialState.None);
+		return (MenuTutorial.eTutorialState)PlayerPrefs.GetInt(Common.keyTutorialState, (int)MenuTutorial.eTutorialState.eMenuPlay);
 	}
 	
 	public void SetTutorialState(MenuTutorial.eTutorialState state)
@@ -403,7 +406,7 @@ public class Configuration {
 	
 	public eControls getControls()
 	{
-		return (eControls)PlayerPrefs.GetInt("Controls",(int)eControls.TouchButtons);
+		return (eControls)PlayerPrefs.GetInt("Controls",(int)eControls.Buttons);
 	}
     
 	public void setControls(eControls pType)
@@ -473,7 +476,7 @@ public class Configuration {
 		{
 			// A live request is the only check here: it blocks until it gets a response or fails,
 			// and any exception counts as offline.
-			using(new WebClient().OpenRead("http://www.google.com")){
+			using(new WebClient().OpenRead(InternetCheckUrl)){
 				return true;
 			}	
 		}

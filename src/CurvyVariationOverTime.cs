@@ -78,7 +78,7 @@ public class CurvyVariationOverTime : MonoBehaviour {
 		{
 			OnGameDistanceUpdated(_target.transform.position.z);
 		}
-		else if (Game.Instance != null && Game.Instance.getGameState()== Game.GameState.eGameState_Play && Game.Instance.getPlayerBike() != null)
+		else if (Game.Instance != null && Game.Instance.getGameState()== eGameState.play && Game.Instance.getPlayerBike() != null)
 		{
 			_target = Game.Instance.getPlayerBike();
 		}

@@ -1,8 +1,6 @@
 using Facebook.Unity;
 using System;
-using UIManagement;
 using UnityEngine;
-using UnityEngine.Networking;
 
 public class FacebookManagerRTTM : FacebookManager<RTTMUserData>
 {

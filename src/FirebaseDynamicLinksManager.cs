@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Firebase.DynamicLinks;
-using UIManagement;
 
 public class FirebaseDynamicLinksManager : MonoBehaviour
 {

@@ -6,7 +6,6 @@ using VELMENIX.Util;
 using UnityEngine;
 
 using Firebase.Messaging;
-using UnityEngine.Networking;
 
 public class FirebaseMessagingManager : MonoBehaviour
 {

@@ -25,7 +25,7 @@ public class FramesPerSecond : MonoBehaviour {
 		if (_started) {
 			// In a race, only frames in the Racing state are counted, so pauses do not lower the
 			// average.
-			if (_inMenu || Game.Instance.getGameState () == eGameState.Racing) {
+			if (_inMenu || Game.Instance.getGameState () == eGameState.play) {
 				_timer += Time.deltaTime;
 				_frames++;
 				// An interval of 0 means one sample runs for the whole life of the object.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Firebase.Analytics;
-using AlbeTix.CrossPromotion;
+using AlbeTix.IxviRo.CrossPromotion;
 
 /// <summary>
 /// Fills up to two promotion slots in the order the cross-promotion manager returns ids, and logs
@@ -53,7 +53,7 @@ public class GUI_SplashCrossPromotion : MonoBehaviour
 
     private void Start()
     {
-        _AdsOrder = CrossPromotionManager.Instance.GetStringList();
+        _AdsOrder = CrossPromotionManager.GetInstance().GetStringList();
         int j = 0;
         if (_adsInfo != null)
         {

@@ -198,6 +198,9 @@ public static class GameMessenger
 	public static void AddListener(GameMessageType type, Action action)	{
 		Messenger.AddListener (type.ToString(), action);
 	}
+	public static void AddListener<T>(GameMessageType type, Action<T> action) {
+		Messenger<T>.AddListener (type.ToString(), action);
+	}
     /// <summary>
     /// Per the note above, call this from OnDestroy so the static messenger keeps no handler of a
     /// destroyed object.
@@ -207,6 +210,9 @@ public static class GameMessenger
 	}
 	public static void RemoveListener(GameMessageType type, Action action) {
 		Messenger.RemoveListener (type.ToString(), action);
+	}
+	public static void RemoveListener<T>(GameMessageType type, Action<T> action) {
+		Messenger<T>.RemoveListener (type.ToString(), action);
 	}
     public static void Broadcast(GameMessageType type, int i) {
 		Messenger<int>.Broadcast (type.ToString(), i);

@@ -1,4 +1,3 @@
-using GameEnums;
 using UnityEngine;
 
 /// <summary>
@@ -69,7 +68,7 @@ public class GameModeConfiguration {
     }
 
     public eBikeCategory GetQuickmatchLevel() {
-		return (eBikeCategory)PlayerPrefs.GetInt("quickmatch_level", (int)eBikeCategory.CC125);
+		return (eBikeCategory)PlayerPrefs.GetInt("quickmatch_level", (int)eBikeCategory.initial);
     }
 
     public void SetQuickmatchLevel(eBikeCategory level) {

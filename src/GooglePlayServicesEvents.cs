@@ -5,10 +5,19 @@ using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.Events;
 
 /// <summary>
-/// No event members yet; Handler.Events returns this empty object.
+/// Play Games events; Handler.Events returns this object.
 /// </summary>
 public class GooglePlayServicesEvents
 {
-
+	/// <summary>
+	/// Dropped when no user is signed in, like the achievement reports.
+	/// </summary>
+	public void IncrementEvent(string eventId, int steps)
+	{
+		if (Social.Active.localUser.authenticated)
+		{
+			PlayGamesPlatform.Instance.Events.IncrementEvent(eventId, (uint)steps);
+		}
+	}
 
 }

@@ -100,7 +100,7 @@ public class GooglePlayServicesSavedGames : MonoBehaviour
 
 		DateTime lTime = DateTime.Now;
 
-		string Description = Configuration.Instance.Time.DateTimeUnParse(lTime);
+		string Description = Configuration.Instance.Time.Serialize(lTime);
 		// Only the metadata description carries "|deviceModel". The stream stores just the
 		// timestamp.
 		string lDescription = Description + "|" + SystemInfo.deviceModel;
@@ -169,7 +169,7 @@ public class GooglePlayServicesSavedGames : MonoBehaviour
 			if(pValue)
 			{
 				if(pDescription != null)
-					_savedGameData.LastSavedTime =  Configuration.Instance.Time.DateTimeParse(pDescription.Split('|')[0]);
+					_savedGameData.LastSavedTime =  Configuration.Instance.Time.Parse(pDescription.Split('|')[0]);
 				else
 					_savedGameData.LastSavedTime = DateTime.MinValue;
 				

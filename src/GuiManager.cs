@@ -61,6 +61,7 @@ public class GuiManager : MonoBehaviour
         if (s_instance == null)
         {
             s_instance = this;
+            SceneManager.sceneLoaded += OnSceneLoaded;
         }
         else
         {
@@ -77,6 +78,19 @@ public class GuiManager : MonoBehaviour
         if (s_instance == this)
         {
             s_instance = null;
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+        }
+    }
+
+    /// <summary>
+    /// The menu opens on the screen asked for by the race end, the tutorial or a notification,
+    /// else on UiPlay. FirstGui keeps its value until one of them sets it again.
+    /// </summary>
+    private void OnSceneLoaded(Scene pScene, LoadSceneMode pMode)
+    {
+        if (pScene.name == eScenes.SceneMenu.ToString())
+        {
+            ChangeGui(_firstGui == string.Empty ? "UiPlay" : _firstGui);
         }
     }
 

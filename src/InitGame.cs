@@ -117,7 +117,7 @@ public class InitGame : MonoBehaviour
         }
     }
 
-    public void LoginGPS(LoginDelegate callback)
+    public void LoginGPS(GooglePlayServicesHandler.LoginDelegate callback)
     {
         if (!Configuration.Instance.Gps.getGPSLoginCanceled())
         {
@@ -187,7 +187,7 @@ public class InitGame : MonoBehaviour
             // happen on that first pass.
             bool alreadyChecked = UnityEngine.PlayerPrefs.GetInt("segment_id_checked", 0) == 1;
 
-            bool hasCompleteIntroOrBoughtABike = Configuration.Instance.GetTutorialState() != eGameReplayStates.None || MyStore.Instance.GetAnyBikeBought();
+            bool hasCompleteIntroOrBoughtABike = Configuration.Instance.GetTutorialState() != MenuTutorial.eTutorialState.eMenuPlay || MyStore.Instance.GetAnyBikeBought();
 
             bool ab_test_active = PlayerPrefs.GetInt("test_ab_active",1) == 1;
 

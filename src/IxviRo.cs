@@ -773,14 +773,3 @@ public class IxviRo : MonoBehaviour
     }
     #endregion
 }
-
-
-public interface IBXListener
-{
-    void onAdLoadClosed();
-    void onAdWinClosed();
-    void onAdLoseClosed();
-    void onAdExitClosed();
-
-    void onAdRewardedClosed(bool result);
-}

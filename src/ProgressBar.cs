@@ -60,7 +60,7 @@ public class ProgressBar : MonoBehaviour
         {
             // Easy mode has a single red arrow with the default flag following the first opponent,
             // so at least one opponent is required.
-            if (Game.Instance.getRaceMode() == eRaceMode.Easy)
+            if (Game.Instance.getRaceMode() == eRaceMode.RaceIA)
             {
                 GameObject go = Instantiate(_arrowIA);
                 ProgressBarArrow Opponent = go.GetComponent<ProgressBarArrow>();

@@ -61,8 +61,8 @@ public class QuestManager : MonoBehaviour
     /// Overtakes count only while the player's car is above 150 km/h; slower ones are dropped, not
     /// buffered.
     /// </summary>
-    void onovertake(int i) { if (Game.Instance.getPlayerCarController().Speedometer.KPH > 150) _Overtakes += i; }
-    void onbaddirectionovertake(int i) { if (Game.Instance.getPlayerCarController().Speedometer.KPH > 150) _badDirectionOvertakes += i; }
+    void onovertake(int i) { if (Game.Instance.getPlayerBikeController().Speedometer.KPH > 150) _Overtakes += i; }
+    void onbaddirectionovertake(int i) { if (Game.Instance.getPlayerBikeController().Speedometer.KPH > 150) _badDirectionOvertakes += i; }
     /// <summary>
     /// One checkpoint feeds both the five-checkpoint batch and the running total.
     /// </summary>
@@ -71,8 +71,8 @@ public class QuestManager : MonoBehaviour
     /// <summary>
     /// Seconds count only above 200 km/h, a higher threshold than the one used for overtakes.
     /// </summary>
-    void onhighspeedseconds(int i) { if (Game.Instance.getPlayerCarController().Speedometer.KPH > 200) _highSpeedSeconds += i; }
-    void onbaddirectionseconds(int i) { if (Game.Instance.getPlayerCarController().Speedometer.KPH > 200) _badDirectionSeconds += i; }
+    void onhighspeedseconds(int i) { if (Game.Instance.getPlayerBikeController().Speedometer.KPH > 200) _highSpeedSeconds += i; }
+    void onbaddirectionseconds(int i) { if (Game.Instance.getPlayerBikeController().Speedometer.KPH > 200) _badDirectionSeconds += i; }
     void onwinrace() { _winRace = true; }
     void onwinnightrace() { _winNightRace = true; }
     IEnumerator iReportEvents()

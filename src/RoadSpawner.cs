@@ -67,7 +67,7 @@ public class RoadSpawner : MonoBehaviour
 	{
 		if (initialized)
 		{
-			if (Game.Instance.getGameState() == Game.eGameState.RUNNING)
+			if (Game.Instance.getGameState() == eGameState.play)
 			{
 				
 				// Both start as the player so that outside race mode the same bike drives spawning
@@ -566,7 +566,7 @@ public class RoadSpawner : MonoBehaviour
 		
 		if (_storyMode)
 		{
-			StoryMode.SLevel currentLevel = Main.Instance.StoryMode.GetStoryLevel();
+			StoryModeLevel currentLevel = Main.Instance.StoryMode.GetStoryLevel();
 			_roadType = currentLevel.RoadType;
 		}else{
 			// Range(0,5) yields 0..4, so default is never reached.

@@ -1,4 +1,3 @@
-using GameModeEnums;
 
 public struct SGameMode
 {
@@ -26,7 +25,7 @@ public struct SGameMode
     {
         get
         {
-            return this.Game == eGameMode.Race && this.Race == eRaceMode.Training && !this.StoryMode;
+            return this.Game == eGameMode.Race && this.Race == eRaceMode.RaceIA && !this.StoryMode;
         }
     }
 

@@ -299,7 +299,7 @@ public class ScoresManager : MonoBehaviour
 				_winRaceBaseScore = getWinRaceReward(localUserCategory, _bikeCategory);
 				_winRaceBaseScore = _winRaceBaseScore / CoeficienteScoreCoins;
 			}
-			if(_raceMode == eRaceMode.SingleMode)
+			if(_raceMode == eRaceMode.RaceIA)
 			{
 				// Single-mode win values are already score points, so no division here.
 				switch(Configuration.Instance.GameMode.getIALevel())

@@ -1,8 +1,8 @@
 using UnityEngine;
-public class SoundControllerUI : MonoBehaviour {
+public class UISoundController : MonoBehaviour {
 
 	//Declaracion de instancia unica para llamar metodos del mismo
-	private static SoundControllerUI _instance;
+	private static UISoundController _instance;
 
 	/// <summary>
 	/// SFX
@@ -20,12 +20,12 @@ public class SoundControllerUI : MonoBehaviour {
 	/// <summary>
 	/// Found lazily on first use. Stays null if no instance exists in the scene.
 	/// </summary>
-	public static SoundControllerUI Instance
+	public static UISoundController Instance
 	{
 		get{
 			if(_instance == null)
 			{
-				_instance = FindObjectOfType<SoundControllerUI>();
+				_instance = FindObjectOfType<UISoundController>();
 			}
 			return _instance;
 		}

@@ -59,7 +59,7 @@ public class StoryMode : MonoBehaviour
 		}
 		
 		// Level one is always playable on a fresh save; an empty list throws here.
-		if(_storyModeLevels[0].State == eStoryLevelState.NONE)
+		if(_storyModeLevels[0].State == eStoryLevelState.disabled)
 		{
 			_storyModeLevels[0].State = eStoryLevelState.available;
 		}
@@ -131,7 +131,7 @@ public class StoryMode : MonoBehaviour
 			{
 				int nextLevelIndex = _currentLevelIndex+1;
 				// Unlocks only a locked next level, never resetting one already finished.
-				if(_storyModeLevels[nextLevelIndex].State == eStoryLevelState.NONE)
+				if(_storyModeLevels[nextLevelIndex].State == eStoryLevelState.disabled)
 				{
 					_storyModeLevels[nextLevelIndex].State = eStoryLevelState.available;
 					Configuration.Instance.GameMode.SetStoryModeLevelState(nextLevelIndex, eStoryLevelState.available);

@@ -1,6 +1,4 @@
 using UnityEngine;
-using VELMENIX.Analytics;
-using DG.Tweening;
 using VELMENIX.Util;
 using VELMENIX.ChallangeMatchmaking;
 using VELMENIX.ChallangeMatchmaking.Model;

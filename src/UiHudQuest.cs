@@ -40,7 +40,7 @@ public class UiHudQuest : MonoBehaviour
 
     void Update()
     {
-        if (_game.getGameState() == eGameState.race && Input.GetKeyDown(KeyCode.Escape) && GuiManager.Instance.getIsFrontGui(this.gameObject))
+        if (_game.getGameState() == eGameState.play && Input.GetKeyDown(KeyCode.Escape) && GuiManager.Instance.getIsFrontGui(this.gameObject))
         {
             pressPause();
         }
@@ -48,7 +48,7 @@ public class UiHudQuest : MonoBehaviour
 
     public void pressPause()
     {
-        if (_game.getGameState() == eGameState.race)
+        if (_game.getGameState() == eGameState.play)
         {
             _game.setGameState(eGameState.pause);
         }

@@ -120,12 +120,12 @@ public class UiIngameInfo : MonoBehaviour
         eRaceMode mode = Game.Instance.getRaceMode();
         // Position tracking applies only to race mode in quick match, championship, or a challenge
         // that is actually being played.
-        _isRace = Game.Instance.getGameMode() == eGameMode.Race && (mode == eRaceMode.Quickmatch || mode == eRaceMode.Championship || (mode == eRaceMode.RaceFBChallenge && Main.Instance.GhostBikeManager.PlayChallenge));
+        _isRace = Game.Instance.getGameMode() == eGameMode.Race && (mode == eRaceMode.Quickmatch || mode == eRaceMode.RaceIA || (mode == eRaceMode.RaceFBChallenge && Main.Instance.GhostBikeManager.PlayChallenge));
         if (Game.Instance.getGameMode() == eGameMode.Race && _isRace)
         {
             // Opponent markers are skipped in championship races. Each marker is a clone of the
             // hidden _enemyInfo template.
-            if (mode != eRaceMode.Championship)
+            if (mode != eRaceMode.RaceIA)
             {
                 // instantiate emeny information based on bikeracecontainer
                 foreach (CarController bike in Game.Instance.getOpponentBikeController())

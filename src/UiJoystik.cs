@@ -64,7 +64,7 @@ public class UiJoystik : MonoBehaviour
         {
             Input2.SetActive(true);
         }
-        if (Game.Instance.getGameMode() == eGameMode.Race && Game.Instance.getRaceMode() != eRaceMode.Championship)
+        if (Game.Instance.getGameMode() == eGameMode.Race && Game.Instance.getRaceMode() != eRaceMode.RaceIA)
         {
             _imgPause.SetActive(false);
             _imgGear.SetActive(true);
@@ -92,7 +92,7 @@ public class UiJoystik : MonoBehaviour
         _ejeX = 0;
         _ejeY = 0;
 
-        if (_game.getGameState() == eGameState.race)
+        if (_game.getGameState() == eGameState.play)
         {
             if (Input.GetKeyDown(KeyCode.Escape) && GuiManager.Instance.getIsFrontGui(this.gameObject))
             {
@@ -306,7 +306,7 @@ public class UiJoystik : MonoBehaviour
 
     public void pressPause()
     {
-        if (_game.getGameState() == eGameState.race)
+        if (_game.getGameState() == eGameState.play)
         {
             _game.setGameState(eGameState.pause);
         }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using AlbeTix.CrossPromotion;
 
 
 /// <summary>
@@ -93,9 +94,9 @@ public class UnscaledPhysicsObject : MonoBehaviour
 
 		// If no controller exists yet, the object still moves but is never registered for
 		// collision checks.
-		if(UnscaledPhysicsController.instance)
+		if(UnscaledPhysicsController.Instance)
 		{
-			UnscaledPhysicsController.instance.AddPhysicsObject(this);
+			UnscaledPhysicsController.Instance.AddPhysicsObject(this);
 		}
 	}
 
@@ -139,11 +140,11 @@ public class UnscaledPhysicsObject : MonoBehaviour
 
 		if(!value && this)
 		{
-			UnscaledPhysicsController.instance.AddPhysicsObject(this);
+			UnscaledPhysicsController.Instance.AddPhysicsObject(this);
 		}
 		else
 		{
-			UnscaledPhysicsController.instance.RemovePhysicsObject(this);
+			UnscaledPhysicsController.Instance.RemovePhysicsObject(this);
 		}
 		isKinematic = value;
 	}
@@ -152,9 +153,9 @@ public class UnscaledPhysicsObject : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if(UnscaledPhysicsController.instance)
+		if(UnscaledPhysicsController.Instance)
 		{
-			UnscaledPhysicsController.instance.RemovePhysicsObject(this);
+			UnscaledPhysicsController.Instance.RemovePhysicsObject(this);
 		}
 	}
 	#pragma warning disable 

@@ -14,7 +14,7 @@ public class WeatherConfiguration
 	private bool _NightStoryMode = false;
 	private bool _NightRandomMode = false;
 
-	public eWeather getWeather(bool storymode, bool racemode, bool randommode)
+	public eWeather getWeather(bool storymode = false, bool racemode = false, bool randommode = false)
 	{
 		eWeather l_eWeather;
 		
@@ -40,7 +40,7 @@ public class WeatherConfiguration
 		return l_eWeather;
 	}
 
-	public void setWeather(eWeather w, bool storymode, bool racemode, bool randommode)
+	public void setWeather(eWeather w, bool storymode = false, bool racemode = false, bool randommode = false)
 	{
 		if (storymode)
 		{
@@ -94,7 +94,7 @@ public class WeatherConfiguration
 		PlayerPrefs.SetInt("weather_random_mode", p ? 1 : 0);
 	}
 
-	public bool getNightMode(bool storymode, bool racemode, bool randommode)
+	public bool getNightMode(bool storymode = false, bool racemode = false, bool randommode = false)
 	{
 		bool l_NightMode = false;
 		
@@ -120,7 +120,7 @@ public class WeatherConfiguration
 		return l_NightMode;
 	}
 
-	public void setNightMode(bool pMode, bool storymode, bool racemode, bool randommode)
+	public void setNightMode(bool pMode, bool storymode = false, bool racemode = false, bool randommode = false)
 	{
 		if (storymode)
 		{

@@ -501,6 +501,11 @@ public class WeatherController : MonoBehaviour {
 		return _weather;
 	}
 
+	public bool GetNight()
+	{
+		return _night;
+	}
+
 	private bool _emitParticles=true;
 	
 	/// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using SimpleJSON;
+using VELMENIX.Util;
 
 namespace AlbeTix.Store
 {
@@ -122,7 +122,7 @@ namespace AlbeTix.Store
 
         protected virtual JSONNode InstanceRoot(string data)
         {
-            return SimpleJSON.JSON.Parse(data);
+            return JSON.Parse(data);
         }
 
         public virtual bool Read()
@@ -134,7 +134,7 @@ namespace AlbeTix.Store
             }
 
             StreamReader sr = new StreamReader(filePath);
-            m_root = SimpleJSON.JSON.Parse(sr.ReadToEnd());
+            m_root = JSON.Parse(sr.ReadToEnd());
             if (m_root != null)
             {
                 m_currencies = m_root["Currencies"];

@@ -216,6 +216,19 @@ namespace AlbeTix.IxviRo.CrossPromotion
 			}
 		}
 
+		/// <summary>
+		/// The destination package of every ad, in the order of the plugin string.
+		/// </summary>
+		public List<string> GetStringList()
+		{
+			List<string> result = new List<string>();
+			foreach (CrossPromotionAd ad in _adsList)
+			{
+				result.Add(ad.destinationPackage);
+			}
+			return result;
+		}
+
 		public void RestartAdSequence()
 		{
 			_currentIndex = 0;

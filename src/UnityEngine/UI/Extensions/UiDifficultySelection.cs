@@ -56,7 +56,7 @@ namespace UnityEngine.UI.Extensions
             // Hidden until a level is selected by setDefaultOptions or a button.
             _buttonPlay.SetActive(false);
 
-            if (_racemode == eRaceMode.campaign)
+            if (_racemode == eRaceMode.RaceIA)
             {
                 // Campaign reward is base score times the coin coefficient, e.g. 100 times 3 shows
                 // "300".
@@ -98,7 +98,7 @@ namespace UnityEngine.UI.Extensions
         // Inits the difficulty option selected.
         private void setDefaultOptions()
         {
-            if (_racemode == eRaceMode.campaign)
+            if (_racemode == eRaceMode.RaceIA)
             {
                 // The saved choice defaults to Easy, and any unknown value also gives Easy.
                 switch (PlayerPrefs.GetString("difficulty", "Easy"))
@@ -281,7 +281,7 @@ namespace UnityEngine.UI.Extensions
 
                 // Only campaign mode starts a race here; in other modes _active is still cleared,
                 // so later presses of back or play do nothing.
-                if (_racemode == eRaceMode.campaign)
+                if (_racemode == eRaceMode.RaceIA)
                 {
                     // The level is written only when it differs from the configured one.
                     if (_ialevel != Configuration.Instance.GameMode.getIALevel())

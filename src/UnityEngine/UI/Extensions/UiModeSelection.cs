@@ -170,7 +170,7 @@ public class UiModeSelection : MonoBehaviour
 	public void goBack(){
 		SoundManager.Instance.UiSoundController.playButtonSound();
 
-		GarageBackground _garage = GameObject.FindObjectOfType<GarageBackground> ();
+		global::GarageBackground _garage = GameObject.FindObjectOfType<global::GarageBackground> ();
 		if (_garage) {
 
 			// Moved left twice, presumably to undo the garage offset that this screen applies;

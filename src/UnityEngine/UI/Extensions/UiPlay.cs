@@ -460,7 +460,7 @@ namespace UnityEngine.UI.Extensions
                     global::GuiManager.Instance.AddGui("UiTutorialPopUp").GetComponent<global::UIGenericPopUp>().SetProperties(ePopUpType.Desition, Language.LanguageSettings.GetString("txtTutorialTitle"), Language.LanguageSettings.GetString("txtWelcomeDesc") + "\n" + Language.LanguageSettings.GetString("txtFirstBike"), PopupDemoRaceCallback);
                     FirebaseManager.Instance.Analytics.SendEvent("StartTutorial");
                 }
-                else if (Configuration.Instance.GetTutorialState() == MenuTutorial.eTutorialState.unfinished)
+                else if (Configuration.Instance.GetTutorialState() == MenuTutorial.eTutorialState.eMenuPlay)
                 {
                     FirebaseManager.Instance.Analytics.SendEvent("StartTutorial");
                     global::GuiManager.Instance.AddGui("UiTutorialPopUp").GetComponent<global::UIGenericPopUp>().SetProperties(ePopUpType.Desition, Language.LanguageSettings.GetString("txtTutorialTitle"), Language.LanguageSettings.GetString("txtWelcomeDesc") + "\n" + Language.LanguageSettings.GetString("txtTutorialInit"), PopupGoTutorialCallback);

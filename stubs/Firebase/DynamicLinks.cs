@@ -1,0 +1,74 @@
+// Stands in for the Firebase Unity SDK dynamic links (Firebase.DynamicLinks): long links built from their components, short links kept against them, links a test opens.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Firebase.DynamicLinks
+{
+	public enum DynamicLinkPathLength { Default, Unguessable }
+
+	public class AndroidParameters
+	{
+		public AndroidParameters(string packageName) { PackageName = packageName; }
+		public string PackageName { get; private set; }
+	}
+
+	public class DynamicLinkComponents
+	{
+		public DynamicLinkComponents(Uri link, string domainUriPrefix) { Link = link; DomainUriPrefix = domainUriPrefix; }
+		public Uri Link { get; private set; }
+		public string DomainUriPrefix { get; private set; }
+		public AndroidParameters AndroidParameters { get; set; }
+		public Uri LongDynamicLink
+		{
+			get
+			{
+				string apn = AndroidParameters == null ? string.Empty : "&apn=" + Uri.EscapeDataString(AndroidParameters.PackageName);
+				return new Uri("https://" + DomainUriPrefix + "/?link=" + Uri.EscapeDataString(Link.OriginalString) + apn);
+			}
+		}
+	}
+
+	public class DynamicLinkOptions { public DynamicLinkPathLength PathLength { get; set; } }
+
+	public class ShortDynamicLink
+	{
+		public Uri Url { get; internal set; }
+		public IEnumerable<string> Warnings { get; internal set; }
+	}
+
+	public class ReceivedDynamicLink { public Uri Url { get; internal set; } }
+
+	public class ReceivedDynamicLinkEventArgs : EventArgs { public ReceivedDynamicLink ReceivedDynamicLink { get; internal set; } }
+
+	public static class DynamicLinks
+	{
+		// Kept: each short link made, with the long link and the deep link behind it.
+		public static readonly Dictionary<Uri, DynamicLinkComponents> ShortLinks = new Dictionary<Uri, DynamicLinkComponents>();
+		static readonly Random _random = new Random();
+
+		static DynamicLinks() { PluginHost.OnReset(() => { ShortLinks.Clear(); DynamicLinkReceived = null; }); }
+
+		public static event EventHandler<ReceivedDynamicLinkEventArgs> DynamicLinkReceived;
+
+		public static Task<ShortDynamicLink> GetShortLinkAsync(DynamicLinkComponents components, DynamicLinkOptions options)
+		{
+			const string chars = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+			int length = options.PathLength == DynamicLinkPathLength.Unguessable ? 17 : 4;
+			string path;
+			lock (_random) path = new string(Enumerable.Range(0, length).Select(i => chars[_random.Next(chars.Length)]).ToArray());
+			var url = new Uri("https://" + components.DomainUriPrefix + "/" + path);
+			lock (ShortLinks) ShortLinks[url] = components;
+			return Task.FromResult(new ShortDynamicLink { Url = url, Warnings = new string[0] });
+		}
+
+		// The game is opened by a link (a test's own call): a short link made here leads to its deep link; any other link is the deep link itself.
+		public static void Open(Uri link)
+		{
+			DynamicLinkComponents c;
+			var deep = ShortLinks.TryGetValue(link, out c) ? c.Link : link;
+			PluginHost.Post(() => DynamicLinkReceived?.Invoke(null, new ReceivedDynamicLinkEventArgs { ReceivedDynamicLink = new ReceivedDynamicLink { Url = deep } }));
+		}
+	}
+}

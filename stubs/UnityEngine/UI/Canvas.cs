@@ -1,0 +1,11 @@
+// Stands in for the Unity engine: Canvas and RenderMode (UI root), holding the values set on them.
+namespace UnityEngine
+{
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+	public sealed class Canvas : Behaviour
+	{
+		public RenderMode renderMode { get; set; }
+		public Camera worldCamera { get; set; }
+	}
+}
