@@ -17,7 +17,7 @@ public class BikeConfiguration {
     //COCHE QUE ESTA USANDO EL USUARIO
     public eBike GetBike() 
     {
-        // Key "C" holds the selected bike; it defaults to Bike1.
+        // Key "C" holds the selected bike; it defaults to Vespa.
         return (eBike)PlayerPrefs.GetInt("C", (int)eBike.Vespa);
     }
 

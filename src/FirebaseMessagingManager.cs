@@ -11,6 +11,8 @@ public class FirebaseMessagingManager : MonoBehaviour
 {
     public Dictionary<string, string> dataReceived = new Dictionary<string, string>();
     bool _initialized;
+    [SerializeField]
+    string _fcmUrl = "https://fcm.googleapis.com/fcm/send";
 
     /// <summary>
     /// Handlers are added only here, and every member that checks the flag does nothing before this
@@ -148,7 +150,7 @@ public class FirebaseMessagingManager : MonoBehaviour
     {
         if (_initialized)
         {
-            string url = "https://fcm.googleapis.com/fcm/send";
+            string url = _fcmUrl;
 
             VELMENIX.Util.JSONNode notification = new VELMENIX.Util.JSONObject();
             notification["body"] = description;

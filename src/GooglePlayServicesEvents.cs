@@ -10,10 +10,12 @@ using GooglePlayGames.BasicApi.Events;
 public class GooglePlayServicesEvents
 {
 	/// <summary>
-	/// Dropped when no user is signed in, like the achievement reports.
+	/// Moves the local quests that count this event; Play Games gets it only when a user is signed in,
+	/// like the achievement reports.
 	/// </summary>
 	public void IncrementEvent(string eventId, int steps)
 	{
+		BxQuestManager.Instance.IncrementEvent(eventId, steps);
 		if (Social.Active.localUser.authenticated)
 		{
 			PlayGamesPlatform.Instance.Events.IncrementEvent(eventId, (uint)steps);

@@ -48,6 +48,9 @@ namespace Server
         private readonly List<SStats> m_stats = new List<SStats>();
         private readonly Dictionary<string, int> m_notifications = new Dictionary<string, int>();
 
+        /// <summary>The JSON bodies posted to fcm/send, in order.</summary>
+        public readonly List<string> Pushes = new List<string>();
+
         public string BaseUrl { get; private set; }
 
         /// <summary>
@@ -142,18 +145,32 @@ namespace Server
             {
                 ReadPairs(raw.Substring(q + 1), false, args);
             }
+            string text = string.Empty;
             if (context.Request.HasEntityBody)
             {
                 using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 {
-                    ReadPairs(reader.ReadToEnd(), true, args);
+                    text = reader.ReadToEnd();
                 }
             }
 
+            if (!text.StartsWith("{"))
+            {
+                ReadPairs(text, true, args);
+            }
             string body;
             string type = "application/json; charset=utf-8";
             int status = 200;
-            if (path.Length == 0)
+            if (path == "fcm/send")
+            {
+                // The push the game sends to another player (FirebaseMessagingManager), kept as sent.
+                lock (m_lock)
+                {
+                    Pushes.Add(text);
+                }
+                body = "{\"success\":1}";
+            }
+            else if (path.Length == 0)
             {
                 // The reachability check reads this page when pointed here.
                 body = "<html itemtype=\"http://schema.org/WebPage\"><head><title>stand-in</title></head><body></body></html>";

@@ -55,6 +55,7 @@ public class ScreensTests
     public void ProfileScreenListsCountriesAndStoresNameAndCountry()
     {
         Assert.True(GameHost.Boot());
+        Configuration.Instance.SetTutorialState(MenuTutorial.eTutorialState.finished);   // a returning player, from UiPlayerName
         GuiManager.Instance.AddGui("UiUserProfile");
         Host.Step();
         var options = GameObject.Find("UiUserProfile").GetComponentInChildren<Dropdown>().options;
@@ -65,7 +66,7 @@ public class ScreensTests
         GameHost.Send("UiUserProfile setUserName Rider");
         GameHost.Send("UiUserProfile setUserCountry " + spain);
         GameHost.Send("UiUserProfile OnPressAccept");
-        Assert.DoesNotContain("UiUserProfile", GameHost.OpenScreens());
+        Assert.Equal("UiPlay", GameHost.OpenScreens());
         Assert.Equal("Rider", Configuration.Instance.GetPlayerName());
         Assert.Equal("ES", Configuration.Instance.GetCountry());
     }

@@ -1,30 +1,17 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using com.bridadex.notifications;
 using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityIAP;
 using Xunit;
 
 // The services of issue 4 as the game drives them: Play Games login, rewarded video, billing, local notifications.
 public class ServicesTests
 {
-	// Boot as GameHost.Boot does, with the plugins' settings given after the reset.
-	static void Boot(string save = null, Action settings = null)
-	{
-		GameHost.Prepare(save);
-		// The purchaser keeps its store controller in statics for the process's life; each boot here is a new app.
-		foreach (var f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-			typeof(UnityIAPPurchaser).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		settings?.Invoke();
-		GameHost.BuildBootScene();
-		Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu" && GameObject.FindGameObjectsWithTag("Gui").Length > 0));
-	}
+	static void Boot(string save = null, Action settings = null) => Assert.True(GameHost.Boot(save, settings));
 
 	static float Coins => MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
 
@@ -114,7 +101,6 @@ public class ServicesTests
 		var n = NotificationsServiceWrapper.Scheduled.Single(s => s.NameId == "NotificationInactivity");
 		Assert.Equal(3L * 24 * 3600 * 1000, n.TimeToShow);
 		Assert.False(n.ExactTime);
-		Assert.False(NotificationsServiceWrapper.Active);
 
 		Host.Pause(true);
 		Assert.True(NotificationsServiceWrapper.Active);

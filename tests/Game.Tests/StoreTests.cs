@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using AlbeTix.Store;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -12,12 +11,11 @@ public class StoreTests
 {
     static string NewSave() => Path.Combine(Path.GetTempPath(), "store-" + Guid.NewGuid().ToString("N"));
 
-    /// <summary>Boots to the menu as a player past the tutorial, with no game played yet this session.</summary>
+    /// <summary>Boots to the menu as a player past the tutorial.</summary>
     static MyStore Menu(string save = null)
     {
         Assert.True(GameHost.Boot(save ?? NewSave()));
         Configuration.Instance.SetTutorialState(MenuTutorial.eTutorialState.finished);
-        Configuration.Instance.GameMode.GamesPlayedInSession = 0;
         Host.Step();
         return MyStore.Instance;
     }

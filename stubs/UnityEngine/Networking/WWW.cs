@@ -14,7 +14,7 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value)
 		{
 			if (_body.Length > 0) _body.Append('&');
-			_body.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
+			_body.Append(System.Net.WebUtility.UrlEncode(fieldName)).Append('=').Append(System.Net.WebUtility.UrlEncode(value ?? ""));
 		}
 		public byte[] data { get { return Encoding.UTF8.GetBytes(_body.ToString()); } }
 		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
