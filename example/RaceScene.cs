@@ -30,11 +30,13 @@ public static class RaceScene
             fade.transform.SetParent(GameObject.Find("Canvas").transform, false);
             Add(fade, "UiFadeout");
             UiObjects(Finish(fade, false));
+            // Game first: its Start reads the mode and night before the other race objects' Starts read them from it
+            // (WeatherController.Init: Game.NightMode, getGameMode), as the project's script execution order has it
+            var game = GameHost.Build("Game", null, new[] { "Game" }).GetComponent("Game");
             foreach (var o in Objects) GameHost.Build(o.name, null, o.types);
             var cp = GameObject.Find("Checkpoint");
             foreach (var f in new[] { "_firstLine", "_CheckpointLine", "_FinishLine" }) { var l = new GameObject(f); l.transform.SetParent(cp.transform, false); Set(cp.GetComponent("Checkpoint"), f, l); }
             BuildCamera();
-            var game = GameHost.Build("Game", null, new[] { "Game" }).GetComponent("Game");
             Set(game, "_checkpoint", cp.GetComponent("Checkpoint"));
             Set(game, "_BikeSpawner", GameObject.Find("BikeSpawner").GetComponent("BikeSpawner"));
             Set(game, "_IACarSpawner", GameObject.Find("IACarSpawner").GetComponent("IACarSpawner"));
@@ -105,6 +107,9 @@ public static class RaceScene
         Set(cc, "wheelR", Wheel(bike, "WheelR", false));
         Set(cc, "engine", NewOf(T("Engine"), "gearRatios", new[] { 3.0f, 2.2f, 1.7f, 1.4f, 1.2f, 1.0f }, "_maxRPM", 10000f, "minRPM", 1000f, "_force", 1500f));
         foreach (var f in new[] { "breakSystem", "handling", "speedometer" }) Set(cc, f, NewOf(cc.GetType().GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).FieldType));
+        // a bike's brake force and nitro charge (the garage's stat bars divide by their maxima): higher categories more
+        Set(cc.GetType().GetField("breakSystem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cc), "_breakForce", 10f + 2 * (int)cat);
+        Set(bike.GetComponent("BikeNitro"), "_maxCarga", 3f + (int)cat);
         Set(cc, "_maxKPH", 180 + 40 * (int)cat);
         var col = Host.CreatePrefab("MotoCollider", bike.transform);
         col.tag = "MotoCollider";
@@ -160,9 +165,10 @@ public static class RaceScene
         var list = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(st));
         string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "GhostFiles");
         if (Directory.Exists(dir))
-            foreach (var f in Directory.GetFiles(dir, "*.txt").OrderBy(x => x))
+            // slowest runs first: GetWorstGhostFile draws the "worst" ghosts from the first matching entries
+            foreach (var (f, h) in Directory.GetFiles(dir, "*.txt").OrderBy(x => x).Select(f => (f, File.ReadAllText(f).Split('#')[0].Split('|')))
+                .OrderByDescending(x => float.Parse(x.Item2[0], CultureInfo.InvariantCulture)))
             {
-                var h = File.ReadAllText(f).Split('#')[0].Split('|');
                 list.Add(NewOf(st, "Name", Path.GetFileNameWithoutExtension(f), "Time", float.Parse(h[0], CultureInfo.InvariantCulture),
                     "Category", (eBikeCategory)int.Parse(h[2]), "TrafficSeed", int.Parse(h[6])));
             }

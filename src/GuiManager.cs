@@ -90,8 +90,18 @@ public class GuiManager : MonoBehaviour
     {
         if (pScene.name == eScenes.SceneMenu.ToString())
         {
-            ChangeGui(_firstGui == string.Empty ? "UiPlay" : _firstGui);
+            StartCoroutine(iOpenFirstGui());
         }
+    }
+
+    /// <summary>
+    /// Waits a frame so the menu scene's objects have run Start (MenuTutorial listens from there)
+    /// before the first screen is added.
+    /// </summary>
+    private System.Collections.IEnumerator iOpenFirstGui()
+    {
+        yield return null;
+        ChangeGui(_firstGui == string.Empty ? "UiPlay" : _firstGui);
     }
 
     public void ShowBanner(bool p)

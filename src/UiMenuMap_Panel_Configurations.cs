@@ -161,9 +161,9 @@ public class UiMenuMap_Panel_Configurations : MonoBehaviour {
 			_currentGameMode = eGameMode.OneWay;
 		Configuration.Instance.GameMode.setGameMode(_currentGameMode);
 
-		// The stored value is 0 for TwoWay and 1 for OneWay, the reverse of what the key name
-		// suggests. Whatever reads this key must use the same mapping.
-		PlayerPrefs.SetInt("menumap_endless_twoway", _currentGameMode == eGameMode.TwoWay ? 0 : 1);
+		// The stored value is 1 for TwoWay and 0 for OneWay, the mapping UiMenuMap.OnEndlessSelected
+		// reads back.
+		PlayerPrefs.SetInt("menumap_endless_twoway", _currentGameMode == eGameMode.TwoWay ? 1 : 0);
 		ShowOptions();
 	}
 

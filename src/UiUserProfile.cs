@@ -147,7 +147,7 @@ public class UiUserProfile : UnityEngine.MonoBehaviour
                         }
 
                         // Reward
-                        if (Configuration.Instance.getFacebookLoginRewardShowed())
+                        if (!Configuration.Instance.getFacebookLoginRewardShowed())
                         {
                             Configuration.Instance.setFacebookLoginRewardShowed();
                             MyStore.Instance.GiveCoins(ScoresManager.Instance.GetFacebookLoginReward(), eCurrency.coin1);

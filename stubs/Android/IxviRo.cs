@@ -17,24 +17,27 @@ namespace com.bridadex
 		public static readonly List<string[]> Shares = new List<string[]>();
 		public static bool AdsEnabled, BannerShowing, NativeAdShowing;
 		public static int BannerPosition;
+		// Remote config values a test publishes (none by default: every key answers the caller's default).
+		public static readonly Dictionary<string, string> Properties = new Dictionary<string, string>();
 
 		static IxviRo()
 		{
 			PluginHost.OnReset(() =>
 			{
 				RewardedCompleted = false; RewardedAvailable = true; ConsentAccepted = true; CrossPromotionAds = "0";
-				Ads.Clear(); Shares.Clear(); AdsEnabled = true; BannerShowing = NativeAdShowing = false; BannerPosition = 0;
+				Ads.Clear(); Shares.Clear(); Properties.Clear(); AdsEnabled = true; BannerShowing = NativeAdShowing = false; BannerPosition = 0;
 			});
 		}
 
 		// Interstitials close at once: the close callback is sent as the ad is shown.
-		public static void OnLoaded() { Show("OnLoaded", "onAdLoadClosedResult", null); }
-		public static void OnDie(int a, int b) { Show("OnDie", "onAdLoseClosedResult", null); }
-		public static void OnApplicationExit() { Show("OnApplicationExit", "onAdExitClosedResult", null); }
-		public static void ShowRewardedAd(string action) { Show("ShowRewardedAd:" + action, "onAdRewardedClosedResult", RewardedCompleted ? "true" : "false"); }
-		static void Show(string ad, string callback, string result)
+		// With ads disabled (Remove-ads) no interstitial shows; the close callback comes all the same. Rewarded videos always show.
+		public static void OnLoaded() { Show("OnLoaded", "onAdLoadClosedResult", null, AdsEnabled); }
+		public static void OnDie(int a, int b) { Show("OnDie", "onAdLoseClosedResult", null, AdsEnabled); }
+		public static void OnApplicationExit() { Show("OnApplicationExit", "onAdExitClosedResult", null, AdsEnabled); }
+		public static void ShowRewardedAd(string action) { Show("ShowRewardedAd:" + action, "onAdRewardedClosedResult", RewardedCompleted ? "true" : "false", true); }
+		static void Show(string ad, string callback, string result, bool shown)
 		{
-			Ads.Add(ad);
+			if (shown) Ads.Add(ad);
 			UnityPlayer.UnitySendMessage(Listener, callback, result);
 		}
 
@@ -47,9 +50,9 @@ namespace com.bridadex
 		public static void ShowNativeAd() { NativeAdShowing = AdsEnabled; }
 		public static void HideNativeAd() { NativeAdShowing = false; }
 
-		// Remote config: the default the caller passes.
-		public static int GetIntProperty(string key, int defaultValue) { return defaultValue; }
-		public static string GetStringProperty(string key, string defaultValue) { return defaultValue; }
+		// Remote config: the published value, else the default the caller passes.
+		public static int GetIntProperty(string key, int defaultValue) { string v; return Properties.TryGetValue(key, out v) ? int.Parse(v) : defaultValue; }
+		public static string GetStringProperty(string key, string defaultValue) { string v; return Properties.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string getBXvalues(string key, string defaultValue) { return defaultValue; }
 		public static string GetCountry(string defaultCountry) { return defaultCountry; }
 		public static string GetCrossPromotionAds() { return CrossPromotionAds; }

@@ -349,9 +349,10 @@ namespace Server
                     {
                         List<object> list = new List<object>();
                         int count = a.Int("count", 0);
+                        // random players are others than the player and his friends (those have rows of their own)
                         foreach (SPlayer p in m_players)
                         {
-                            if (list.Count < count && p.Id != a["player_id"])
+                            if (list.Count < count && p.Id != a["player_id"] && !Friends(a["player_id"]).Contains(p.Id))
                             {
                                 list.Add(Render(p));
                             }
