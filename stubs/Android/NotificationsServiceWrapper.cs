@@ -9,12 +9,10 @@ namespace com.bridadex.notifications
 	{
 		public class Notification
 		{
-			public string NameId, Title, Message, TickerText, IconName, SoundName;
+			public string NameId, Title;
 			public bool ExactTime;
-			public long TimeToShow, RepeatTime; // milliseconds
-			public int Priority, Repeats, Color;
-			public long[] VibrationPattern;
-			public DateTime ScheduledAt, ShowAt;
+			public long TimeToShow; // milliseconds
+			public DateTime ShowAt;
 		}
 
 		// The intent extra that names the notification the game was opened from.
@@ -22,11 +20,11 @@ namespace com.bridadex.notifications
 
 		// Kept: the notifications scheduled (by name) and whether the service is active.
 		public static readonly List<Notification> Scheduled = new List<Notification>();
-		public static bool Active, Initialized;
+		public static bool Active;
 
-		static NotificationsServiceWrapper() { PluginHost.OnReset(() => { Scheduled.Clear(); Active = Initialized = false; }); }
+		static NotificationsServiceWrapper() { PluginHost.OnReset(() => { Scheduled.Clear(); Active = false; }); }
 
-		public static void init(object activity) { Initialized = true; }
+		public static void init(object activity) { }
 		public static string getNotificationNameArgument() { return NameArgument; }
 		public static void setNotificationsServicesActive(bool active) { Active = active; }
 
@@ -35,9 +33,7 @@ namespace com.bridadex.notifications
 			removeNotification(nameID);
 			Scheduled.Add(new Notification
 			{
-				NameId = nameID, Title = title, Message = message, TickerText = tickerText, ExactTime = exactTime, TimeToShow = timeToShow,
-				Priority = priority, Repeats = repeats, RepeatTime = repeatTime, IconName = iconName, SoundName = soundName,
-				VibrationPattern = vibrationPattern, Color = color, ScheduledAt = DateTime.Now, ShowAt = DateTime.Now.AddMilliseconds(timeToShow)
+				NameId = nameID, Title = title, ExactTime = exactTime, TimeToShow = timeToShow, ShowAt = DateTime.Now.AddMilliseconds(timeToShow)
 			});
 		}
 

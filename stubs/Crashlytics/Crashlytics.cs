@@ -5,15 +5,9 @@ namespace Fabric.Crashlytics
 {
 	public static class Crashlytics
 	{
-		// Kept: the non-fatal reports sent.
-		public static int NonFatalReports;
-
-		static Crashlytics() { PluginHost.OnReset(() => NonFatalReports = 0); }
-
 		public static void Crash() { throw new InvalidOperationException("Crashlytics.Crash(): a test crash"); }
 		public static void ThrowNonFatal()
 		{
-			NonFatalReports++;
 			UnityEngine.Debug.LogException(new Exception("Crashlytics.ThrowNonFatal(): a test non-fatal report"));
 		}
 	}

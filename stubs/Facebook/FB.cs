@@ -42,11 +42,6 @@ namespace Facebook.Unity
 		public static string UserId, UserName;
 		public static bool LoginSucceeds;
 		public static readonly Dictionary<string, string> Friends = new Dictionary<string, string>();
-		// Kept: every Graph call ("METHOD path"), shares, app requests and how often the app was activated.
-		public static readonly List<string> GraphCalls = new List<string>();
-		public static readonly List<string> Shares = new List<string>();
-		public static readonly List<string> AppRequests = new List<string>();
-		public static int Activations;
 		static int _ids;
 
 		static FB()
@@ -54,7 +49,6 @@ namespace Facebook.Unity
 			PluginHost.OnReset(() =>
 			{
 				UserId = "10000000001"; UserName = "Player"; LoginSucceeds = true; Friends.Clear();
-				GraphCalls.Clear(); Shares.Clear(); AppRequests.Clear(); Activations = 0;
 				IsInitialized = false; AccessToken.CurrentAccessToken = null;
 			});
 		}
@@ -67,7 +61,7 @@ namespace Facebook.Unity
 			PluginHost.Post(() => { IsInitialized = true; onInitComplete?.Invoke(); });
 		}
 
-		public static void ActivateApp() { Activations++; }
+		public static void ActivateApp() { }
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) { LogIn(permissions, callback); }
 		public static void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) { LogIn(permissions, callback); }
@@ -91,7 +85,6 @@ namespace Facebook.Unity
 		// formData is a Dictionary<string, string> or a WWWForm, as the caller sends it.
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, object formData = null)
 		{
-			GraphCalls.Add(method + " " + query);
 			var r = Graph(query.TrimStart('/').Split('?')[0].Split('/'), method);
 			PluginHost.Post(() => callback?.Invoke(r));
 		}
@@ -115,14 +108,12 @@ namespace Facebook.Unity
 
 		public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
 		{
-			Shares.Add(contentURL + " " + contentTitle + ": " + contentDescription);
 			var r = new Result(new Dictionary<string, object> { { "postId", UserId + "_" + (++_ids) } });
 			PluginHost.Post(() => callback?.Invoke(r));
 		}
 
 		public static void AppRequest(string message, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
-			AppRequests.Add(message);
 			var r = new Result(new Dictionary<string, object> { { "request", (++_ids).ToString() } });
 			PluginHost.Post(() => callback?.Invoke(r));
 		}

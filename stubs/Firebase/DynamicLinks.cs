@@ -6,12 +6,11 @@ using System.Threading.Tasks;
 
 namespace Firebase.DynamicLinks
 {
-	public enum DynamicLinkPathLength { Default, Unguessable }
+	public enum DynamicLinkPathLength { Unguessable = 1 }
 
 	public class AndroidParameters
 	{
-		public AndroidParameters(string packageName) { PackageName = packageName; }
-		public string PackageName { get; private set; }
+		public AndroidParameters(string packageName) { }
 	}
 
 	public class DynamicLinkComponents
@@ -20,14 +19,6 @@ namespace Firebase.DynamicLinks
 		public Uri Link { get; private set; }
 		public string DomainUriPrefix { get; private set; }
 		public AndroidParameters AndroidParameters { get; set; }
-		public Uri LongDynamicLink
-		{
-			get
-			{
-				string apn = AndroidParameters == null ? string.Empty : "&apn=" + Uri.EscapeDataString(AndroidParameters.PackageName);
-				return new Uri("https://" + DomainUriPrefix + "/?link=" + Uri.EscapeDataString(Link.OriginalString) + apn);
-			}
-		}
 	}
 
 	public class DynamicLinkOptions { public DynamicLinkPathLength PathLength { get; set; } }
@@ -35,7 +26,6 @@ namespace Firebase.DynamicLinks
 	public class ShortDynamicLink
 	{
 		public Uri Url { get; internal set; }
-		public IEnumerable<string> Warnings { get; internal set; }
 	}
 
 	public class ReceivedDynamicLink { public Uri Url { get; internal set; } }
@@ -60,7 +50,7 @@ namespace Firebase.DynamicLinks
 			lock (_random) path = new string(Enumerable.Range(0, length).Select(i => chars[_random.Next(chars.Length)]).ToArray());
 			var url = new Uri("https://" + components.DomainUriPrefix + "/" + path);
 			lock (ShortLinks) ShortLinks[url] = components;
-			return Task.FromResult(new ShortDynamicLink { Url = url, Warnings = new string[0] });
+			return Task.FromResult(new ShortDynamicLink { Url = url });
 		}
 
 		// The game is opened by a link (a test's own call): a short link made here leads to its deep link; any other link is the deep link itself.

@@ -14,6 +14,5 @@ namespace Firebase
 			PluginHost.Post(() => check.SetResult(CheckDependencies()));
 			return check.Task;
 		}
-		public static Task FixDependenciesAsync() { return Task.FromResult(0); }
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for the Firebase Unity SDK cloud messaging (Firebase.Messaging): a registration token for the device and messages a test delivers.
+// Stands in for the Firebase Unity SDK cloud messaging (Firebase.Messaging): a registration token for the device; no message arrives here.
 using System;
 using System.Collections.Generic;
 
@@ -20,7 +20,6 @@ namespace Firebase.Messaging
 
 	public class MessageReceivedEventArgs : EventArgs
 	{
-		public MessageReceivedEventArgs(FirebaseMessage msg) { Message = msg; }
 		public FirebaseMessage Message { get; private set; }
 	}
 
@@ -51,8 +50,5 @@ namespace Firebase.Messaging
 			}
 			remove { _token -= value; }
 		}
-
-		// A message arrives (a test's own call), on the next frame as the SDK delivers it.
-		public static void Deliver(FirebaseMessage message) { PluginHost.Post(() => MessageReceived?.Invoke(null, new MessageReceivedEventArgs(message))); }
 	}
 }

@@ -33,10 +33,9 @@ namespace GooglePlayGames
 
 		public static bool DebugLogEnabled { get { return OurUtils.Logger.DebugLogEnabled; } set { OurUtils.Logger.DebugLogEnabled = value; } }
 		public static PlayGamesPlatform Instance { get { return _instance ?? (_instance = new PlayGamesPlatform()); } }
-		public static void InitializeInstance(PlayGamesClientConfiguration configuration) { Instance.Configuration = configuration; }
+		public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
 		public static PlayGamesPlatform Activate() { Social.Active = Instance; return Instance; }
 
-		public PlayGamesClientConfiguration Configuration { get; private set; }
 		public ISavedGameClient SavedGame { get { return new SavedGameClient(this); } }
 		public EventsClient Events { get { return new EventsClient(); } }
 
@@ -86,11 +85,11 @@ namespace GooglePlayGames
 		{
 			long best;
 			var rows = _signedIn && rowCount > 0 && Scores.TryGetValue(leaderboardId, out best) ? new[] { new PlayGamesScore { userID = PlayerId, value = best, rank = 1 } } : new PlayGamesScore[0];
-			PluginHost.Post(() => callback(new LeaderboardScoreData { Id = leaderboardId, Scores = rows }));
+			PluginHost.Post(() => callback(new LeaderboardScoreData { Scores = rows }));
 		}
 		public void LoadUsers(string[] userIds, Action<PlayGamesUserProfile[]> callback)
 		{
-			var users = userIds.Where(id => _signedIn && id == PlayerId).Select(id => new PlayGamesUserProfile { id = id, userName = PlayerName }).ToArray();
+			var users = userIds.Where(id => _signedIn && id == PlayerId).Select(id => new PlayGamesUserProfile { userName = PlayerName }).ToArray();
 			PluginHost.Post(() => callback(users));
 		}
 
@@ -112,7 +111,7 @@ namespace GooglePlayGames
 	}
 
 	public class PlayGamesScore { public string userID; public long value; public int rank; }
-	public class PlayGamesUserProfile { public string id, userName; public Texture2D image; }
+	public class PlayGamesUserProfile { public string userName; public Texture2D image; }
 }
 
 namespace GooglePlayGames.OurUtils
@@ -128,12 +127,10 @@ namespace GooglePlayGames.BasicApi
 {
 	public class PlayGamesClientConfiguration
 	{
-		public bool SavedGamesEnabled { get; private set; }
-
 		public class Builder
 		{
 			readonly PlayGamesClientConfiguration _config = new PlayGamesClientConfiguration();
-			public Builder EnableSavedGames() { _config.SavedGamesEnabled = true; return this; }
+			public Builder EnableSavedGames() { return this; }
 			public PlayGamesClientConfiguration Build() { return _config; }
 		}
 	}
@@ -149,7 +146,6 @@ namespace GooglePlayGames.BasicApi
 
 	public class LeaderboardScoreData
 	{
-		public string Id;
 		public PlayGamesScore[] Scores;
 	}
 }

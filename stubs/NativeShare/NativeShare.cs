@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public static class NativeShare
 {
-	public class Shared { public string Body, FilePath, Url, Subject, MimeType, ChooserText; public bool Chooser; }
+	public class Shared { public string Body, FilePath; }
 
 	// Kept: every share, in order.
 	public static readonly List<Shared> Shares = new List<Shared>();
@@ -12,6 +12,6 @@ public static class NativeShare
 
 	public static void Share(string body, string filePath, string url, string subject, string mimeType, bool chooser, string chooserText)
 	{
-		Shares.Add(new Shared { Body = body, FilePath = filePath, Url = url, Subject = subject, MimeType = mimeType, Chooser = chooser, ChooserText = chooserText });
+		Shares.Add(new Shared { Body = body, FilePath = filePath });
 	}
 }

@@ -51,12 +51,12 @@ namespace UnityEngine.Purchasing
 		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
-			Products.Add(new ProductDefinition { id = id, type = type, storeSpecificId = (storeIDs == null ? null : storeIDs.For("GooglePlay")) ?? id });
+			Products.Add(new ProductDefinition { id = id, storeSpecificId = (storeIDs == null ? null : storeIDs.For("GooglePlay")) ?? id });
 			return this;
 		}
 	}
 
-	public class ProductDefinition { public string id, storeSpecificId; public ProductType type; }
+	public class ProductDefinition { public string id, storeSpecificId; }
 	public class ProductMetadata { public decimal localizedPrice; public string localizedPriceString = string.Empty; }
 
 	public class Product

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
+	public enum AvatarIKGoal { LeftHand = 2, RightHand }
 
 	public class RuntimeAnimatorController : Object { }
 

@@ -17,21 +17,11 @@ namespace UnityEngine
 		public bool MoveNext() => keepWaiting;
 		public virtual void Reset() { }
 	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float until = -1;
-		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-		public override bool keepWaiting { get { if (until < 0) until = Time.realtimeSinceStartup + waitTime; return Time.realtimeSinceStartup < until; } }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => !p(); }
-	public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => p(); }
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator root;
-		internal string method;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done, waitsOutside;
 		internal int phase; // 0 after Update, 1 after FixedUpdate, 2 at end of frame
@@ -45,7 +35,6 @@ namespace UnityEngine
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public event Action<AsyncOperation> completed { add { if (isDone) value(this); else done += value; } remove { done -= value; } }
 		internal void Finish() { progress = 1; isDone = true; done?.Invoke(this); }
 		// One frame of loading: progress climbs to 0.9, then the scene is activated once allowed.
 		internal void Tick()
@@ -72,11 +61,6 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		internal static Scene Make(string n) => new Scene { name = n };
 		public static Scene GetActiveScene() => Make(active);
-		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-		public static void LoadScene(string sceneName, LoadSceneMode mode)
-		{
-			if (Host.inFrame) Host.endOfFrame.Add(() => Load(sceneName, mode)); else Load(sceneName, mode);
-		}
 		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
@@ -89,7 +73,7 @@ namespace UnityEngine.SceneManagement
 			if (mode == LoadSceneMode.Single)
 			{
 				foreach (var g in Host.objects.ToArray()) if (g.transform.parent_ == null && g.scene != Host.KeptScene) Host.DestroyNow(g);
-				loaded.Clear(); active = n; Time.levelLoad = Time.time_;
+				loaded.Clear(); active = n;
 			}
 			if (!loaded.Contains(n)) loaded.Add(n);
 			Debug.Log("Scene loaded: " + n + (mode == LoadSceneMode.Additive ? " (additive)" : ""));

@@ -22,7 +22,6 @@ namespace UnityEngine
 		public static event Action Frame;     // raised once per Step, before Update
 
 		internal const string KeptScene = "DontDestroyOnLoad";
-		internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<MonoBehaviour> live = new List<MonoBehaviour>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
@@ -46,15 +45,13 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 			foreach (var g in objects) { g.destroyed = true; foreach (var c in g.comps) c.destroyed = true; }
 			foreach (var l in new IList[] { objects, live, coroutines, invokes, operations, endOfFrame, doomed, delayed, pendingAwake, OpenedUrls, Exceptions }) l.Clear();
-			resources.Clear(); SceneBuilders.Clear(); ResourceResolver = null;
+			SceneBuilders.Clear(); ResourceResolver = null;
 			QuitRequested = inFrame = false; building = fixedSteps = 0; loadingScene = null; FrameDelta = 1 / 30f;
 			Time.Reset(); SceneManager.Reset(); Application.systemLanguage = SystemLanguage.English;
 			Application.persistentDataPath = persistentDataPath ?? Path.Combine(Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Application.persistentDataPath);
 			PlayerPrefs.Load();
 		}
-
-		public static void RegisterResource(string path, Object asset) => resources[path] = asset;
 
 		public static GameObject CreatePrefab(string name, Transform parent = null)
 		{
@@ -79,7 +76,6 @@ namespace UnityEngine
 		}
 
 		public static void Pause(bool paused) { foreach (var b in LiveBehaviours()) Call(b, "OnApplicationPause", paused); }
-		public static void Focus(bool focused) { foreach (var b in LiveBehaviours()) Call(b, "OnApplicationFocus", focused); }
 
 		// ---- frame loop ----
 		public static void Step()
@@ -140,7 +136,7 @@ namespace UnityEngine
 				if (!b.started && b.enabledCalled && !b.destroyed && b.isActiveAndEnabled)
 				{
 					b.started = true;
-					if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e, "Start");
+					if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e);
 				}
 		}
 		static void Each(string message) { foreach (var b in live.ToArray()) if (b.started && !b.destroyed && b.isActiveAndEnabled) Call(b, message); }
@@ -188,7 +184,7 @@ namespace UnityEngine
 						var m = FindMethod(b.GetType(), name, value);
 						if (m == null) continue;
 						found = true;
-						if (Invoke(b, m, value) is IEnumerator e) StartCoroutine(b, e, name);
+						if (Invoke(b, m, value) is IEnumerator e) StartCoroutine(b, e);
 					}
 			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
@@ -444,11 +440,11 @@ namespace UnityEngine
 		}
 
 		// ---- coroutines and invokes ----
-		internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator e, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator e)
 		{
 			if (e == null) return null;
 			if (!b.go.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the the game object '" + b.name + "' is inactive!"); return null; }
-			var c = new Coroutine { owner = b, root = e, method = method };
+			var c = new Coroutine { owner = b, root = e };
 			c.stack.Push(e);
 			coroutines.Add(c);
 			Advance(c);

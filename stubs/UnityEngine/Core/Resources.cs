@@ -8,10 +8,9 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public TextAsset() : this("") { }
-		public TextAsset(string text) { bytes = Encoding.UTF8.GetBytes(text); this.text = text; }
-		internal TextAsset(byte[] data) { bytes = data; text = Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); }
+		public TextAsset(string text) { this.text = text; }
+		internal TextAsset(byte[] data) { text = Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); }
 		public string text { get; }
-		public byte[] bytes { get; }
 		public override string ToString() => text;
 	}
 
@@ -23,7 +22,6 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Type type = systemTypeInstance;
-			if (Host.resources.TryGetValue(path, out var reg) && Match(reg, type) is Object r) return r;
 			if (type.IsAssignableFrom(typeof(TextAsset)))
 				foreach (var e in exts)
 				{

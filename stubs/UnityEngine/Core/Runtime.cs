@@ -6,18 +6,15 @@ using System.IO;
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
-		public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
 	}
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 
 	public enum SystemLanguage
 	{
@@ -25,32 +22,28 @@ namespace UnityEngine
 		Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian,
 		SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
 	}
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public sealed class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 
 	public static class Time
 	{
-		internal static float time_, unscaled, fixedTime_, delta, timeScale_ = 1, levelLoad;
+		internal static float time_, unscaled, fixedTime_, delta, timeScale_ = 1;
 		internal static bool inFixed;
 		internal static int frames;
-		public static float time => inFixed ? fixedTime_ : time_;
 		public static float deltaTime => inFixed ? fixedDeltaTime : delta;
 		public static float unscaledDeltaTime => Host.FrameDelta;
 		public static float unscaledTime => unscaled;
 		public static float realtimeSinceStartup => unscaled;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float timeSinceLevelLoad => time_ - levelLoad;
 		public static int frameCount => frames;
 		public static float timeScale { get { return timeScale_; } set { timeScale_ = Math.Max(0, value); } }
-		internal static void Reset() { time_ = unscaled = fixedTime_ = delta = levelLoad = 0; timeScale_ = 1; frames = 0; fixedDeltaTime = 0.02f; inFixed = false; }
+		internal static void Reset() { time_ = unscaled = fixedTime_ = delta = 0; timeScale_ = 1; frames = 0; fixedDeltaTime = 0.02f; inFixed = false; }
 	}
 
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-		public static void InitState(int seed) { rng = new System.Random(seed); }
-		public static float value => (float)rng.NextDouble();
 		public static int Range(int min, int max) => min >= max ? min : rng.Next(min, max);
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 	}
@@ -63,16 +56,12 @@ namespace UnityEngine
 			Console.WriteLine(s);
 		}
 		public static void Log(object message) => Write("", message);
-		public static void Log(object message, Object context) => Write("", message);
 		public static void LogWarning(object message) => Write("Warning: ", message);
 		public static void LogError(object message) => Write("Error: ", message);
-		public static void LogError(object message, Object context) => Write("Error: ", message);
 		public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
 		public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
 		public static void LogException(Exception e) => Write("Exception: ", e);
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 	}
 
 	public static class Application
@@ -81,9 +70,6 @@ namespace UnityEngine
 		public static string dataPath => AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static bool isPlaying => true;
-		public static bool isEditor => false;
-		public static string version { get; set; } = "1.0";
 		public static string bundleIdentifier { get; set; } = "com.game.standin";
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); Host.OpenedUrls.Add(url); }
 		public static void Quit()
@@ -159,8 +145,6 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) => data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
 		public static float GetFloat(string key, float defaultValue = 0) => data.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-		public static bool HasKey(string key) => data.ContainsKey(key);
-		public static void DeleteKey(string key) { if (data.Remove(key)) dirty = true; }
 		public static void DeleteAll() { data.Clear(); dirty = true; }
 	}
 }

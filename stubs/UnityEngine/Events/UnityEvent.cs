@@ -16,7 +16,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0>
 	{
 		readonly List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> call) { _calls.Add(call); }
 		public void Invoke(T0 arg0) { foreach (var c in _calls.ToArray()) c(arg0); }
 	}
 }

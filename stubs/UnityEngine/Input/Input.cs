@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Escape = 27, A = 97, D = 100, S = 115, W = 119 }
+	public enum KeyCode { Escape = 27, A = 97, D = 100, S = 115, W = 119 }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended = 3 }
 
 	public struct Touch
 	{
@@ -34,7 +34,6 @@ namespace UnityEngine
 		}
 		public static void SetAxis(string axisName, float value) { _axes[axisName] = value; }
 		public static void SetAcceleration(Vector3 value) { acceleration = value; }
-		public static void SetTouches(params Touch[] touches) { _touches = touches ?? new Touch[0]; }
 		static Input() { Host.Resetting += Clear; }
 		// Host.Reset releases everything.
 		static void Clear() { _down.Clear(); _up.Clear(); _held.Clear(); _axes.Clear(); _touches = new Touch[0]; acceleration = Vector3.zero; }

@@ -1,10 +1,10 @@
 // Stands in for the Unity engine: fonts, text settings enums and TextMesh, holding the values set on them.
 namespace UnityEngine
 {
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum HorizontalWrapMode { Wrap, Overflow }
-	public enum VerticalWrapMode { Truncate, Overflow }
+	public enum FontStyle { }
+	public enum TextAnchor { }
+	public enum HorizontalWrapMode { }
+	public enum VerticalWrapMode { }
 
 	public sealed class Font : Object
 	{

@@ -32,7 +32,6 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			responseHeaders = new Dictionary<string, string>();
 			try
 			{
 				_request = (HttpWebRequest)WebRequest.Create(url);
@@ -57,7 +56,6 @@ namespace UnityEngine
 				catch (WebException we) when (we.Response is HttpWebResponse) { response = (HttpWebResponse)we.Response; }
 				using (response)
 				{
-					foreach (string k in response.Headers.AllKeys) responseHeaders[k] = response.Headers[k];
 					var ms = new MemoryStream();
 					using (Stream rs = response.GetResponseStream()) rs.CopyTo(ms);
 					_bytes = ms.ToArray();
@@ -70,10 +68,8 @@ namespace UnityEngine
 
 		void Finish(string err) { error = err; _done = true; }
 
-		public bool isDone { get { return _done; } }
 		public override bool keepWaiting { get { return !_done; } }
 		public string error { get; private set; }
-		public Dictionary<string, string> responseHeaders { get; private set; }
 		public byte[] bytes { get { return _bytes; } }
 		public string text { get { return Encoding.UTF8.GetString(_bytes); } }
 

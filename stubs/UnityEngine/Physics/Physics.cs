@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: physics (rigidbodies, colliders, rays, queries). No physics engine: bodies keep their values, queries hit nothing.
 namespace UnityEngine
 {
-	public enum RigidbodyConstraints { None = 0, FreezeRotationX = 16, FreezeAll = 126 }
+	public enum RigidbodyConstraints { FreezeRotationX = 16, FreezeAll = 126 }
 
 	public struct Ray
 	{
@@ -27,7 +27,6 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
 	}
 
@@ -43,7 +42,6 @@ namespace UnityEngine
 		static readonly string[] _builtin = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
 		int _mask;
 		public static implicit operator int(LayerMask mask) { return mask._mask; }
-		public static implicit operator LayerMask(int mask) { return new LayerMask { _mask = mask }; }
 		// Only the built-in layers are named here (the project's layer table is not present), others give no bit.
 		public static int GetMask(params string[] layerNames)
 		{
@@ -139,7 +137,6 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public static Collider2D OverlapPoint(Vector2 point) { return null; }
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask) { return new RaycastHit2D[0]; }
 	}
 }

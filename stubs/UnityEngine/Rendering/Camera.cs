@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		float? _aspect;
 		public float fieldOfView { get; set; } = 60f;
-		public float orthographicSize { get; set; } = 5f;
 		public float aspect { get { return _aspect ?? (float)Screen.width / Screen.height; } set { _aspect = value; } }
 		public RenderTexture targetTexture { get; set; }
 		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
@@ -38,8 +37,6 @@ namespace UnityEngine
 		}
 
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, ScreenDirection(position)); }
-
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return transform.position + ScreenDirection(position) * position.z; }
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{

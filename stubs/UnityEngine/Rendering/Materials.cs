@@ -61,11 +61,9 @@ namespace UnityEngine
 	public sealed class Sprite : Object
 	{
 		internal Sprite() { }
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
-			return new Sprite { texture = texture, rect = rect };
+			return new Sprite();
 		}
 	}
 

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] _materials = { new Material() };
-		public bool enabled { get; set; } = true;
 		public Material material { get { return _materials[0]; } set { _materials = new[] { value }; } }
 		public Material[] materials { get { return (Material[])_materials.Clone(); } set { _materials = value; } }
 		public Rendering.LightProbeUsage lightProbeUsage { get; set; } = Rendering.LightProbeUsage.BlendProbes;
