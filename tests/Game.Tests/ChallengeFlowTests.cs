@@ -9,6 +9,7 @@ using UnityEngine;
 using VELMENIX.ChallangeMatchmaking.Model;
 using VELMENIX.Social.Model;
 using Xunit;
+using static Steps;
 
 public class ChallengeFlowTests : IDisposable
 {
@@ -18,17 +19,7 @@ public class ChallengeFlowTests : IDisposable
     static string Me => GameHost.PlayerId;   // the Facebook id the game signs in with
     static readonly string Spanish = ((int)SystemLanguage.Spanish).ToString();
 
-    /// <summary>Runs frames (sleeping a little each: the server answers over HTTP) until the call has answered.</summary>
-    static T Call<T>(Action<Action<T>> call)
-    {
-        bool done = false;
-        T result = default(T);
-        call(r => { result = r; done = true; });
-        Assert.True(Host.RunUntil(() => { if (!done) Thread.Sleep(1); return done; }, 10000));
-        return result;
-    }
 
-    static bool Until(Func<bool> cond) => Host.RunUntil(() => { Thread.Sleep(1); return cond(); }, 10000);
 
     /// <summary>A returning player (tutorials and demo race behind him) at the menu.</summary>
     static void Boot()
@@ -119,7 +110,6 @@ public class ChallengeFlowTests : IDisposable
         return RaceStarted();
     }
 
-    static float Coins => MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
 
     static VELMENIX.Util.JSONNode Push(int i) => VELMENIX.Util.JSON.Parse(GameHost.Server.Pushes[i]);
 

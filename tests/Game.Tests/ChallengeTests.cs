@@ -8,6 +8,7 @@ using VELMENIX.ChallangeMatchmaking.Model;
 using VELMENIX.Social.Model;
 using VELMENIX.Util;
 using Xunit;
+using static Steps;
 
 public class ChallengeTests : IDisposable
 {
@@ -30,15 +31,6 @@ public class ChallengeTests : IDisposable
 
     public void Dispose() { GameHost.Quit(); }
 
-    /// <summary>Runs frames (sleeping a little each, the server answers over HTTP) until the call has answered.</summary>
-    static T Call<T>(Action<Action<T>> call)
-    {
-        bool done = false;
-        T result = default(T);
-        call(r => { result = r; done = true; });
-        Assert.True(Host.RunUntil(() => { if (!done) Thread.Sleep(1); return done; }, 10000));
-        return result;
-    }
 
     /// <summary>Repeats a request until its answer passes (fire-and-forget calls land in their own time).</summary>
     static T Until<T>(Func<T> fetch, Func<T, bool> ok)

@@ -8,12 +8,12 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Steps;
 
 public class ProgressionTests
 {
     static string NewSave() => Path.Combine(Path.GetTempPath(), "progress-" + Guid.NewGuid().ToString("N"));
     static string[] Events => FirebaseAnalytics.Events.Select(e => e.Name).ToArray();
-    static float Coins => MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
     static bool Tap(string line) => GameHost.Send(line, 0.5f);
 
     [Fact]

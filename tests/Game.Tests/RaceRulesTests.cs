@@ -10,34 +10,16 @@ using Firebase.Analytics;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Steps;
 
 public class RaceRulesTests : IDisposable
 {
     readonly bool _debugTools = GameHost.DebugTools;
     public void Dispose() { GameHost.DebugTools = _debugTools; Host.FrameDelta = 1 / 30f; GameHost.Quit(); }
 
-    /// <summary>Boots (save: the player's data folder), picks the mode as the map does, loads the race, waits for play.</summary>
-    static Game Race(eGameMode mode, eRaceMode raceMode = eRaceMode.RaceIA, Action menu = null, string save = null)
-    {
-        Host.FrameDelta = 1 / 30f;
-        Assert.True(GameHost.Boot(save));
-        var gm = Configuration.Instance.GameMode;
-        gm.SetDemoRaceFinished();
-        Configuration.Instance.SetTutorialControlsShowed();
-        gm.SetStoryMode(false);
-        gm.setGameMode(mode);
-        gm.setRaceMode(raceMode);
-        menu?.Invoke();
-        GuiManager.Instance.LoadScene(eScenes.SceneInGame);
-        Assert.True(Host.RunUntil(() => Game.Instance != null && Game.Instance.getPlayerBike() != null && Game.Instance.getGameState() == eGameState.play));
-        return Game.Instance;
-    }
 
     static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
-    static float Coins => MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
     static string Banner => Find<UiFinishGame>().transform.Find("_text").GetComponent<UnityEngine.UI.Text>().text;
-    static void Drive(Game game, float z) => game.getPlayerBike().transform.position = new Vector3(0, 0, z);
-    static void RunToGameOver() => Assert.True(Host.RunUntil(() => GameObject.Find("UiGameOver") != null, 6000));
     static bool Active(Component c, string child) => c.transform.Find(child).gameObject.activeSelf;
     static string[] FirebaseEvents => FirebaseAnalytics.Events.Select(e => e.ToString()).ToArray();
 

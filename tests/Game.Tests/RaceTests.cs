@@ -4,35 +4,16 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Steps;
 
 public class RaceTests
 {
-    /// <summary>Boots to the menu, picks the mode as the map screen does, loads the race and waits for the countdown to end.</summary>
-    static Game Race(eGameMode mode, eRaceMode raceMode = eRaceMode.RaceIA, Action menu = null)
-    {
-        Host.FrameDelta = 1 / 30f;
-        Assert.True(GameHost.Boot());
-        var gm = Configuration.Instance.GameMode;
-        gm.SetDemoRaceFinished();
-        Configuration.Instance.SetTutorialControlsShowed();
-        gm.SetStoryMode(false);
-        gm.setGameMode(mode);
-        gm.setRaceMode(raceMode);
-        menu?.Invoke();
-        GuiManager.Instance.LoadScene(eScenes.SceneInGame);
-        Assert.True(Host.RunUntil(() => Game.Instance != null && Game.Instance.getPlayerBike() != null && Game.Instance.getGameState() == eGameState.play));
-        return Game.Instance;
-    }
 
-    static float Coins => MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
 
     /// <summary>What the end of the session pays: the coin total times the x2 purchase's multiplier.</summary>
     static int Paid => Mathf.FloorToInt(ScoresManager.Instance.Coins.Total * ScoresManager.Instance.MultiplicadorCoinsIAP);
 
-    static void Drive(Game game, float z) => game.getPlayerBike().transform.position = new Vector3(0, 0, z);
 
-    /// <summary>Runs until the end of the session has paid its coins (UiGameOver follows the payment).</summary>
-    static void RunToGameOver() => Assert.True(Host.RunUntil(() => GameObject.Find("UiGameOver") != null, 6000));
 
     [Fact]
     public void StoryLevelWinUnlocksTheNextLevelAndPaysItsReward()

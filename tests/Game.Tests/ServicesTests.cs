@@ -7,13 +7,13 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static Steps;
 
 // The services of issue 4 as the game drives them: Play Games login, rewarded video, billing, local notifications.
 public class ServicesTests
 {
 	static void Boot(string save = null, Action settings = null) => Assert.True(GameHost.Boot(save, settings));
 
-	static float Coins => MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
 
 	static T Spawn<T>() where T : Component
 	{

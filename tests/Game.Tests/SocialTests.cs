@@ -15,6 +15,7 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using VELMENIX.Social.Model;
 using Xunit;
+using static Steps;
 
 public class SocialTests : IDisposable
 {
@@ -32,8 +33,6 @@ public class SocialTests : IDisposable
     }
 
     static void Tap(string line) => GameHost.Send(line, 1f);
-    static bool Until(Func<bool> cond) => Host.RunUntil(() => { Thread.Sleep(1); return cond(); }, 10000);
-    static float Coins => MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
     static bool Active(Component c, string field) => Part(c, field).activeSelf;
     static GameObject Part(Component c, string field)
     {
@@ -42,14 +41,6 @@ public class SocialTests : IDisposable
     }
     static ChallengesWebService Web => Main.Instance.ChallengesWebService;
 
-    static T Call<T>(Action<Action<T>> call)
-    {
-        bool done = false;
-        T result = default(T);
-        call(r => { result = r; done = true; });
-        Assert.True(Until(() => done));
-        return result;
-    }
 
     static Player SignIn(string fbId)
     {

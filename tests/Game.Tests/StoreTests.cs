@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Steps;
 
 /// <summary>Issue 5: the garage, the store, the daily gift and the cloud-save blob, through MyStore (with its
 /// StoragePlayerPrefs child, as example/GameHost builds it) and Configuration.</summary>
@@ -28,7 +29,6 @@ public class StoreTests
     }
 
     static void Tap(string line) => GameHost.Send(line, 0.5f);
-    static float Coins => MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
 
     [Fact]
     public void BikeIsBoughtWithEnoughCoinsNotWithoutAndBothOutcomesSurviveARestart()

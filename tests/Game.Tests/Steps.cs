@@ -1,0 +1,46 @@
+// Steps the job tests share: a race started as the map starts it, the player's coins, waits on the server stand-in.
+using System;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+static class Steps
+{
+    /// <summary>Boots (save: the player's data folder), picks the mode as the map screen does, loads the race and waits
+    /// for the countdown to end.</summary>
+    public static Game Race(eGameMode mode, eRaceMode raceMode = eRaceMode.RaceIA, Action menu = null, string save = null)
+    {
+        Host.FrameDelta = 1 / 30f;
+        Assert.True(GameHost.Boot(save));
+        var gm = Configuration.Instance.GameMode;
+        gm.SetDemoRaceFinished();
+        Configuration.Instance.SetTutorialControlsShowed();
+        gm.SetStoryMode(false);
+        gm.setGameMode(mode);
+        gm.setRaceMode(raceMode);
+        menu?.Invoke();
+        GuiManager.Instance.LoadScene(eScenes.SceneInGame);
+        Assert.True(Host.RunUntil(() => Game.Instance != null && Game.Instance.getPlayerBike() != null && Game.Instance.getGameState() == eGameState.play));
+        return Game.Instance;
+    }
+
+    public static float Coins => MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
+
+    public static void Drive(Game game, float z) => game.getPlayerBike().transform.position = new Vector3(0, 0, z);
+
+    /// <summary>Runs until the end of the session has paid its coins (UiGameOver follows the payment).</summary>
+    public static void RunToGameOver() => Assert.True(Host.RunUntil(() => GameObject.Find("UiGameOver") != null, 6000));
+
+    /// <summary>Runs frames, sleeping a little each (the server answers over HTTP), until cond holds.</summary>
+    public static bool Until(Func<bool> cond) => Host.RunUntil(() => { Thread.Sleep(1); return cond(); }, 10000);
+
+    /// <summary>Runs frames until the call has answered, and gives its answer.</summary>
+    public static T Call<T>(Action<Action<T>> call)
+    {
+        bool done = false;
+        T result = default(T);
+        call(r => { result = r; done = true; });
+        Assert.True(Until(() => done));
+        return result;
+    }
+}
