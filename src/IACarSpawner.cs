@@ -186,16 +186,19 @@ public class IACarSpawner : MonoBehaviour
 
 		float playerZ = _player.transform.position.z;
 
+		int activeCars = 0;
 		foreach (GameObject car in ActiveCars())
 		{
 			if (car.transform.position.z < playerZ - _deleteDistance)
 				Remove(car);
+			else
+				activeCars++;
 		}
 
 		if (_race)
 			SpawnRaceCars(playerZ);
 		else
-			SpawnEndlessCars(playerZ);
+			SpawnEndlessCars(playerZ, activeCars);
 	}
 
 	/// <summary>
@@ -223,7 +226,7 @@ public class IACarSpawner : MonoBehaviour
 
 	sRaceCar NextRaceCar(float lastZ)
 	{
-		sTrafficDistance gap = _trafficDistances[Mathf.Clamp((int)_category, 0, _trafficDistances.Length - 1)];
+		sTrafficDistance gap = Gap();
 		GameObject[] prefabs = PrefabsList.Instance.getIACarsList();
 		sRaceCar car = new sRaceCar();
 		car.z = lastZ + _raceRandom.Next(gap.Min, gap.Max + 1);
@@ -233,25 +236,29 @@ public class IACarSpawner : MonoBehaviour
 		return car;
 	}
 
+	sTrafficDistance Gap()
+	{
+		return _trafficDistances[Mathf.Clamp((int)_category, 0, _trafficDistances.Length - 1)];
+	}
+
 	float LaneVelocityMS(int lane)
 	{
 		return _velocities.GetLaneVelocitiesKPH(lane, _category) * 0.2777778f;
 	}
 
-	void SpawnEndlessCars(float playerZ)
+	void SpawnEndlessCars(float playerZ, int activeCars)
 	{
 		// A fast player may leave the next place behind; cars then start at the edge of the view.
 		if (_nextCarZ < playerZ + _firstCarDistance)
 			_nextCarZ = playerZ + _spawnDistance;
 
-		if (_nextCarZ < playerZ + _spawnDistance && ActiveCars().Count < _carsCount)
+		if (_nextCarZ < playerZ + _spawnDistance && activeCars < _carsCount)
 		{
 			GameObject car = _pool.getIACar();
 			if (car != null)
 			{
 				Place(car, Random.Range(0, 4), Random.Range(-_laneDisplacement, _laneDisplacement), _nextCarZ, true);
-				sTrafficDistance gap = _trafficDistances[Mathf.Clamp((int)_category, 0, _trafficDistances.Length - 1)];
-				_nextCarZ += Random.Range(gap.Min, gap.Max + 1);
+				_nextCarZ += Random.Range(Gap().Min, Gap().Max + 1);
 			}
 		}
 
