@@ -9,6 +9,7 @@ public static class Program
     {
         string save = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("MOTO_SAVE_DIR") ?? "save";
         System.IO.Directory.CreateDirectory(save);
+        GameHost.ServerDir = System.IO.Path.GetFullPath(GameHost.ServerDir ?? "server");   // the server stand-in's state, shared by the starts run here
         try
         {
             bool menu = GameHost.Boot(System.IO.Path.GetFullPath(save));

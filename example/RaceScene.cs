@@ -84,7 +84,7 @@ public static class RaceScene
         var col = Host.CreatePrefab("Collider", go.transform);
         col.tag = "IACarCollider";
         var caps = col.AddComponent<CapsuleCollider>();
-        caps.radius = 1; caps.height = 4;
+        caps.radius = 0.65f; caps.height = 4; caps.direction = 2; caps.center = new Vector3(0, 1, 0);   // along the car; narrower than its lane, so a bike riding the lane line passes
         Set(Add(col, "IACarCollider"), "Collider", caps);
         Add(Host.CreatePrefab("Shadow", go.transform), "CarShadowController");
         return Finish(go);
@@ -94,6 +94,11 @@ public static class RaceScene
     {
         var go = Prefab("Road_" + type, "RoadTypeEnvironment");
         Set(go.GetComponent("RoadTypeEnvironment"), "environment", type);
+        Add(Host.CreatePrefab("Scenery", go.transform), "ObjectDeactivator");   // its trees and buildings: off at load on a slow device
+        var fix = Host.CreatePrefab("RoadLPFix", go.transform);   // the module's trigger (200 long from its start) that EnteredRoad reports
+        fix.tag = "RoadLPFix";
+        var box = fix.AddComponent<BoxCollider>();
+        box.isTrigger = true; box.center = new Vector3(0, 1, 100); box.size = new Vector3(12, 4, 200);
         return Finish(go);
     }
 
@@ -113,15 +118,24 @@ public static class RaceScene
         Set(cc, "_maxKPH", 180 + 40 * (int)cat);
         var col = Host.CreatePrefab("MotoCollider", bike.transform);
         col.tag = "MotoCollider";
-        Set(cc, "_collider", col.AddComponent<CapsuleCollider>());
+        var caps = col.AddComponent<CapsuleCollider>();
+        caps.radius = 0.4f; caps.height = 2; caps.direction = 2; caps.center = new Vector3(0, 0.7f, 0);
+        Set(cc, "_collider", caps);
+        bike.GetComponent<Rigidbody>().mass = 600;   // full throttle: the top speed in some seconds
+        Set(cc, "_handlingCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)));   // steering's sideways speed: full at any speed
         foreach (var m in new[] { "_modelLD", "_modelHD" })
         {
             var model = Host.CreatePrefab(m, bike.transform);
             model.AddComponent<MeshRenderer>(); model.AddComponent<SkinnedMeshRenderer>();
             Set(cc, m, model.transform);
         }
-        Add(Host.CreatePrefab("Overtake", bike.transform), "OvertakeCollider");
-        Add(Host.CreatePrefab("EnteredRoad", bike.transform), "EnteredRoad");
+        foreach (var (name, type, size) in new[] { ("Overtake", "OvertakeCollider", new Vector3(5, 2, 2)) /* the lanes either side */, ("EnteredRoad", "EnteredRoad", Vector3.one) })
+        {
+            var part = Host.CreatePrefab(name, bike.transform);
+            Add(part, type);
+            var box = part.AddComponent<BoxCollider>();
+            box.isTrigger = true; box.center = new Vector3(0, 1, 0); box.size = size;
+        }
     }
 
     static object Wheel(GameObject bike, string name, bool front)

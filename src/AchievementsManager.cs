@@ -8,6 +8,9 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class AchievementsManager : MonoBehaviour
 {
+    // The km leaderboard: reported here at race end, read by the leaderboard screen.
+    public const string LeaderboardId = "<leaderboard-id>";
+
     private int _distancemts;
     private int _totaldistancemts;
     private int _checkpoints;
@@ -122,7 +125,7 @@ public class AchievementsManager : MonoBehaviour
         // Whole kilometres only: 2750 m reports 2 and keeps 750 m for the next race.
         long puntuacion_metros = (long)((float)_totaldistancemts * 0.001f);
 
-        GooglePlayServicesHandler.Instance.Achievements.ReportScore(puntuacion_metros, "<leaderboard-id>");
+        GooglePlayServicesHandler.Instance.Achievements.ReportScore(puntuacion_metros, LeaderboardId);
 
         _totaldistancemts -= (int)puntuacion_metros * 1000;
 

@@ -35,6 +35,7 @@ public class AdBubbleEventHandler : MonoBehaviour
             StartCoroutine(WaitRealSeconds(1f, "DestroySelf"));
             bubble.GetComponent<Animator>().SetInteger("state", 2);
             bubble.popped = true;
+            AlbeTix.IxviRo.CrossPromotion.CrossPromotionManager.GetInstance().SendBubbleClicked(bubble.ad);
             CrossPromotionController ctr = transform.parent.GetComponent<CrossPromotionController>();
 
             ctr.activeBubbles.Remove(bubble);

@@ -50,6 +50,11 @@ public class BubbleController : MonoBehaviour
         get { return _ad.url; }
     }
 
+    public CrossPromotionAd ad
+    {
+        get { return _ad; }
+    }
+
     public void SetAd(CrossPromotionAd pAd)
     {
         _ad = pAd;

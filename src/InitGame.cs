@@ -20,6 +20,8 @@ public class InitGame : MonoBehaviour
         // This resets any pause left behind, so coroutines and timed waits run.
         Time.timeScale = 1;
 
+        // The played time kept with a cloud save is measured from here.
+        Configuration.Instance.Time.InitGameTime = System.DateTime.Now;
 
 
         BxWrapper.Instance.Init();

@@ -16,7 +16,7 @@ public class TimeConfiguration {
     }
 
     /// <summary>
-    /// Measures from InitGameTime, which is DateTime.MinValue until something sets it.
+    /// Measures from InitGameTime, which InitGame sets when the game starts.
     /// </summary>
     public TimeSpan PlayedTime() {
         TimeSpan totalTime = DateTime.Now - this.InitGameTime;

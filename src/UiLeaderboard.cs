@@ -18,7 +18,7 @@ public class UiLeaderboard : MonoBehaviour
         // first and requests them on success.
         if (GooglePlayServicesHandler.Instance.Logued == true)
         {
-            GooglePlayServicesHandler.Instance.Achievements.GetLeaderboardDescriptions("YOUR_LEADERBOARD_ID", 6, showLeaderboard);
+            GooglePlayServicesHandler.Instance.Achievements.GetLeaderboardDescriptions(AchievementsManager.LeaderboardId, 6, showLeaderboard);
         }
         else
         {
@@ -30,7 +30,7 @@ public class UiLeaderboard : MonoBehaviour
     {
         if (result)
         {
-            GooglePlayServicesHandler.Instance.Achievements.GetLeaderboardDescriptions("YOUR_LEADERBOARD_ID", 6, showLeaderboard);
+            GooglePlayServicesHandler.Instance.Achievements.GetLeaderboardDescriptions(AchievementsManager.LeaderboardId, 6, showLeaderboard);
         }
         else
         {

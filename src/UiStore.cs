@@ -42,6 +42,7 @@ public class UiStore : MonoBehaviour
         _textCoins.text = MyStore.Instance.FindCurrency(eCurrency.coin1).stock.ToString("n0");
         _textLives.text = Configuration.Instance.Bike.GetLives().ToString("n0");
         _removeAds.SetActive(BxWrapper.Instance.IsAdsEnabled());
+        _removeAds.GetComponent<ButtonStoreObj>().createButton(eStoreId.RemoveAds.ToString(), eStoreId.RemoveAds, this, 0);
         _animator = GetComponent<Animator>();
         Active = true;
     }

@@ -10,7 +10,7 @@ namespace com.bridadex
 
 		// Settings: a rewarded video is not completed unless a test says so.
 		public static bool RewardedCompleted, RewardedAvailable, ConsentAccepted;
-		// Cross-promotion line "count#image#url#...": none by default.
+		// Cross-promotion line "count#store page#image#..." (the start's MOTO_CROSS_PROMOTION): none ("0") by default.
 		public static string CrossPromotionAds;
 		// Kept: ads shown ("OnLoaded", "OnDie", "OnApplicationExit", "ShowRewardedAd:<action>"), shares, ads/banner state.
 		public static readonly List<string> Ads = new List<string>();

@@ -14,7 +14,9 @@ static class PluginHost
 		{
 			Action[] due;
 			lock (_due) { due = _due.ToArray(); _due.Clear(); }
-			foreach (var a in due) a();
+			foreach (var a in due)
+				try { a(); }
+				catch (Exception e) { Host.Report(e); }   // logged with its stack, and the frame goes on, as the engine does
 		};
 		Host.Resetting += () =>
 		{

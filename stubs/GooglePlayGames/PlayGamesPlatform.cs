@@ -142,6 +142,9 @@ namespace GooglePlayGames.BasicApi
 		public int CurrentSteps, TotalSteps;
 		string IAchievementDescription.id { get { return Id; } }
 		string IAchievementDescription.title { get { return Name; } }
+		// No art and no points are configured for the local player's achievements.
+		Texture2D IAchievementDescription.image { get { return null; } }
+		int IAchievementDescription.points { get { return 0; } }
 	}
 
 	public class LeaderboardScoreData

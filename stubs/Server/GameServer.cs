@@ -1,9 +1,12 @@
 // Stands in for the game's server: the VELMENIX *.aspx services and GetTime, in process on 127.0.0.1.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Web.Script.Serialization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -12,7 +15,7 @@ namespace Server
 {
     /// <summary>
     /// An HttpListener on a free loopback port that keeps players, sessions, friends, matches,
-    /// challenges, stats and notification counts in memory and answers every request with HTTP 200
+    /// challenges, stats and notification counts in memory (and in Folder) and answers every request with HTTP 200
     /// and a JSON object, errors as {"error":{"c":code,"m":text}}. Parameters are read from the query
     /// and the form body alike. Signed calls need a token of a session of auth_player_id and the icc
     /// the client computes (Security.cs): MD5 of every other parameter value in sent order plus the
@@ -50,6 +53,18 @@ namespace Server
 
         /// <summary>The JSON bodies posted to fcm/send, in order.</summary>
         public readonly List<string> Pushes = new List<string>();
+        /// <summary>The bodies posted to fcm/send that the device of their "to" token has not taken yet.</summary>
+        private readonly Dictionary<string, List<string>> m_kept = new Dictionary<string, List<string>>();
+
+        /// <summary>
+        /// Setting: a folder whose file server.state keeps what State lists between starts (read by
+        /// Start, written after each change); null keeps it in memory only.
+        /// </summary>
+        public string Folder;
+        private string m_saved;
+
+        /// <summary>The cross-promotion click pings: origin, destination, icon, mode, language, experiment.</summary>
+        public readonly List<string[]> CrossPromoClicks = new List<string[]>();
 
         public string BaseUrl { get; private set; }
 
@@ -58,6 +73,10 @@ namespace Server
         /// </summary>
         public string Start()
         {
+            if (Folder != null && File.Exists(Path.Combine(Folder, "server.state")))
+            {
+                Load();
+            }
             for (int attempt = 0; m_listener == null; attempt++)
             {
                 TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -98,6 +117,77 @@ namespace Server
             m_listener.Close();
             m_listener = null;
             m_thread.Join(2000);
+        }
+
+        /// <summary>
+        /// The pushes posted for a device's token since it last took them (a start of its player takes
+        /// them for the messaging stand-in).
+        /// </summary>
+        public List<string> TakePushes(string token)
+        {
+            lock (m_lock)
+            {
+                List<string> kept;
+                if (!m_kept.TryGetValue(token, out kept))
+                {
+                    return new List<string>();
+                }
+                m_kept.Remove(token);
+                Save();
+                return kept;
+            }
+        }
+
+        /// <summary>What the state file keeps: the next id, then the collections.</summary>
+        private object[] State()
+        {
+            return new object[] { m_nextId, m_players, m_sessions, m_friends, m_matches, m_challenges, m_stats, m_notifications, Pushes, m_kept, CrossPromoClicks };
+        }
+
+        private void Load()
+        {
+            object[] state = State();
+            object[] saved;
+            using (FileStream file = File.OpenRead(Path.Combine(Folder, "server.state")))
+            {
+                saved = (object[])new BinaryFormatter().Deserialize(file);
+            }
+            m_nextId = (int)saved[0];
+            for (int i = 1; i < state.Length; i++)
+            {
+                if (state[i] is IDictionary)
+                {
+                    foreach (DictionaryEntry entry in (IDictionary)saved[i])
+                    {
+                        ((IDictionary)state[i])[entry.Key] = entry.Value;
+                    }
+                }
+                else
+                {
+                    foreach (object item in (IList)saved[i])
+                    {
+                        ((IList)state[i]).Add(item);
+                    }
+                }
+            }
+        }
+
+        /// <summary>Writes the state file when the state differs from what was last written (under m_lock).</summary>
+        private void Save()
+        {
+            if (Folder == null)
+            {
+                return;
+            }
+            MemoryStream bytes = new MemoryStream();
+            new BinaryFormatter().Serialize(bytes, State());
+            string text = Convert.ToBase64String(bytes.ToArray());
+            if (text != m_saved)
+            {
+                Directory.CreateDirectory(Folder);
+                File.WriteAllBytes(Path.Combine(Folder, "server.state"), bytes.ToArray());
+                m_saved = text;
+            }
         }
 
         private void Serve()
@@ -163,10 +253,24 @@ namespace Server
             int status = 200;
             if (path == "fcm/send")
             {
-                // The push the game sends to another player (FirebaseMessagingManager), kept as sent.
+                // The push the game sends to another player (FirebaseMessagingManager), kept as sent
+                // and for the device of its token until that device takes it (TakePushes).
                 lock (m_lock)
                 {
                     Pushes.Add(text);
+                    object to;
+                    ((Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(text)).TryGetValue("to", out to);
+                    if (to is string)
+                    {
+                        List<string> kept;
+                        if (!m_kept.TryGetValue((string)to, out kept))
+                        {
+                            kept = new List<string>();
+                            m_kept[(string)to] = kept;
+                        }
+                        kept.Add(text);
+                    }
+                    Save();
                 }
                 body = "{\"success\":1}";
             }
@@ -182,6 +286,7 @@ namespace Server
                 lock (m_lock)
                 {
                     reply = Handle(path.ToLowerInvariant(), new Args(args));
+                    Save();
                 }
                 if (reply == null)
                 {
@@ -268,6 +373,9 @@ namespace Server
                         return Error(ErrorSignature, "Invalid signature");
                     }
                     return Authenticate(a);
+                case "webcheckicon/crosspromoiconevent.aspx":
+                    CrossPromoClicks.Add(new[] { a["originpkg"], a["destpkg"], a["icon"], a["crossmode"], a["lang"], a["exp"] });
+                    return Result();
             }
 
             if (!IsKnown(path))
@@ -786,6 +894,7 @@ namespace Server
                 { "p2_defeats", mine } };
         }
 
+        [Serializable]
         private sealed class SPlayer
         {
             public string Id;
@@ -795,6 +904,7 @@ namespace Server
             public readonly Dictionary<string, string> PlatformIds = new Dictionary<string, string>();
         }
 
+        [Serializable]
         private sealed class SSession
         {
             public string Token;
@@ -802,6 +912,7 @@ namespace Server
             public string PlayerId;
         }
 
+        [Serializable]
         private sealed class SMatch
         {
             public string Id;
@@ -810,6 +921,7 @@ namespace Server
             public string RawData;
         }
 
+        [Serializable]
         private sealed class SChallenge
         {
             public string Id;
@@ -825,6 +937,7 @@ namespace Server
             public bool Player2Acknowledged;
         }
 
+        [Serializable]
         private sealed class SStats
         {
             public string PlayerA;

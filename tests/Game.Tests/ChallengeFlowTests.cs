@@ -77,16 +77,15 @@ public class ChallengeFlowTests : IDisposable
         GameHost.Send("UiMenuMap OnPlay");
         Assert.True(Until(() => GameObject.Find("UiChallenge") != null));
         var s = screen = GameObject.Find("UiChallenge").GetComponent<UIChallengesController>();
-        return Call<List<ChallengePlayerData>>(cb => s.GetData(cb));
+        Assert.True(Until(() => s.GetComponentsInChildren<ButtonChallengeObj>().Length > 0));
+        return s.GetComponentsInChildren<ButtonChallengeObj>().Select(Data).ToList();
     }
 
-    /// <summary>A row of the challenge list (the screen's item prefab) for the data the screen loaded.</summary>
-    static ButtonChallengeObj Row(ChallengePlayerData data)
-    {
-        var row = UnityEngine.Object.Instantiate(GameHost.Finish(GameHost.Prefab("Row", "ButtonChallengeObj"))).GetComponent<ButtonChallengeObj>();
-        row.createButton(data);
-        return row;
-    }
+    static ChallengePlayerData Data(ButtonChallengeObj row) =>
+        (ChallengePlayerData)typeof(ButtonChallengeObj).GetField("_friendData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(row);
+
+    /// <summary>The screen's row for the data it loaded.</summary>
+    static ButtonChallengeObj Row(ChallengePlayerData data) => UnityEngine.Object.FindObjectsOfType<ButtonChallengeObj>().Single(r => Data(r) == data);
 
     static Game RaceStarted()
     {
@@ -190,6 +189,8 @@ public class ChallengeFlowTests : IDisposable
 
         game.getPlayerBikeController().Collided = true;   // a crash ends the race lost
         Assert.True(Host.RunUntil(() => GameObject.Find("UiGameOver") != null));
+        GameHost.Send("UiGameOver goRestart", 0.5f);      // refused there too
+        Assert.Equal((eGameState.end, "UiGameOver"), (game.getGameState(), GameHost.OpenScreens()));
         Assert.Empty(GameHost.Server.Pushes);
         SignIn("fb-F");
         Assert.Empty(Call<List<Challenge>>(cb => Web.GetActiveChallanges(cb)));
@@ -272,8 +273,7 @@ public class ChallengeFlowTests : IDisposable
         Answers(60f, false);
         ChallengeScreen(out var screen);
         ChallengeHistorialData won = screen.GetFinishedChallengesUIData().Single();
-        var row = UnityEngine.Object.Instantiate(GameHost.Finish(GameHost.Prefab("Row", "ButtonChallengeHistorial"))).GetComponent<ButtonChallengeHistorial>();
-        row.createButton(won, screen);
+        var row = UnityEngine.Object.FindObjectOfType<ButtonChallengeHistorial>();   // the screen's history row
         float before = Coins;
         row.ClaimOnClick();
         Assert.True(Until(() => Coins > before));

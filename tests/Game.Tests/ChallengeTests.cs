@@ -128,12 +128,11 @@ public class ChallengeTests : IDisposable
 
         // the challenges screen loads it as claimable; the claim pays once and is acknowledged on the server
         var screen = GuiManager.Instance.AddGui("UiChallenge").GetComponent<UIChallengesController>();
-        Assert.NotNull(Call<List<ChallengePlayerData>>(cb => screen.GetData(cb)));
+        Assert.True(Steps.Until(() => GameObject.Find("_historialItem(Clone)") != null));   // the screen's history row
         ChallengeHistorialData won = Assert.Single(screen.GetFinishedChallengesUIData());
         Assert.True(won.claim);
 
-        var row = UnityEngine.Object.Instantiate(GameHost.Finish(GameHost.Prefab("Row", "ButtonChallengeHistorial"))).GetComponent<ButtonChallengeHistorial>();
-        row.createButton(won, screen);
+        var row = GameObject.Find("_historialItem(Clone)").GetComponent<ButtonChallengeHistorial>();
         float coins = MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
         row.ClaimOnClick();
         Assert.True(Host.RunUntil(() => { Thread.Sleep(1); return MyStore.Instance.FindCurrency(eCurrency.coin1).stock > coins; }, 10000));

@@ -153,7 +153,7 @@ public class ProgressionTests
     static UiMotoSelection Garage()
     {
         GuiManager.Instance.ChangeGui("UiMotoSelection");
-        Host.RunFrames(3);
+        Host.RunSeconds(0.5f);   // the bike list settles on its first page (the page selects its bike)
         return UnityEngine.Object.FindObjectOfType<UiMotoSelection>();
     }
 

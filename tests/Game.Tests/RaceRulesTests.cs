@@ -84,7 +84,7 @@ public class RaceRulesTests : IDisposable
     {
         var game = Race(eGameMode.Race, eRaceMode.RaceIA);
         float before = Coins;
-        Drive(game, 55 + 3000 + 1);
+        Ride();
         Assert.True(Host.RunUntil(() => Find<UiFinishGame>() != null));
         Host.Step();
         Assert.Equal(Language.LanguageSettings.GetString("txtRaceFinished"), Banner);
@@ -109,7 +109,7 @@ public class RaceRulesTests : IDisposable
         });
         Assert.True(bought);
         float before = Coins;
-        Drive(game, 55 + 3000 + 1);
+        Ride();
         RunToGameOver();
 
         Assert.Equal(2 * ScoresManager.Instance.Coins.Total, Coins - before);
@@ -287,8 +287,7 @@ public class RaceRulesTests : IDisposable
             g => Assert.Contains(g.Time, GhostTimes(g.Category, g.TrafficSeed).OrderByDescending(t => t).Take(2))));
         var cat = game.getPlayerBikeController().BikeCategory;
 
-        Host.RunSeconds(2);
-        Drive(game, 55 + 3000 + 1);
+        Ride();
         RunToGameOver();
         float time = game.getFinishRaceTime();
         Assert.True(time > 0);
@@ -363,7 +362,6 @@ public class RaceRulesTests : IDisposable
 
         overlay.WinRace();
         Assert.Equal(game.Checkpoint.Position, game.getPlayerBike().transform.position.z);   // on the finish line
-        Drive(game, game.Checkpoint.Position + 0.1f);   // its next step (the stand-in physics moves no bike)
         Assert.True(Host.RunUntil(() => game.getGameState() == eGameState.end, 300));
         Assert.True(game.getWinRace());
     }

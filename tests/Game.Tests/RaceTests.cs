@@ -26,7 +26,7 @@ public class RaceTests
         });
         float before = Coins;
         int reward = Main.Instance.StoryMode.GetStoryLevel(1).Reward;
-        Drive(game, 55 + Main.Instance.StoryMode.GetStoryLevel(1).Distance + 1);   // past the level's finish line
+        Throttle();   // ridden to the level's finish line
         RunToGameOver();
 
         Assert.Equal(reward, ScoresManager.Instance.Coins.StoryLevelReward);
@@ -51,7 +51,7 @@ public class RaceTests
         GameMessenger.Broadcast(GameMessageType.overtake, 1);
         GameMessenger.Broadcast(GameMessageType.distancemts, 500);
         float timer = game.Timer;
-        Drive(game, 55 + 500 + 1);   // first checkpoint: +45 s
+        Drive(game, 55 + 500 + 1);   // first checkpoint: +45 s (ridden there, traffic's overtakes would count too)
         Host.RunFrames(2);
         Assert.True(game.Timer > timer + 40);
 
@@ -79,7 +79,7 @@ public class RaceTests
         Assert.NotNull(ai.GetComponent<CarRaceIA>());
         float before = Coins;
         Host.RunFrames(30);
-        Drive(game, 55 + 3000 + 1);
+        Drive(game, 55 + 3000 + 1);   // ahead of the Hard AI's faster bike at once
         RunToGameOver();
 
         Assert.True(game.getWinRace());
@@ -177,7 +177,7 @@ public class RaceTests
             Main.Instance.GhostBikeManager.SaveGhostFile = true;
             seed = Main.Instance.GhostBikeManager.GetRecordTrafficSeed();
         });
-        for (int z = 300; z <= 3300; z += 300) { Drive(game, z); Host.RunFrames(10); }
+        Ride();
         string file = Path.Combine(Application.persistentDataPath, "ghostData0.txt");
         Assert.True(Host.RunUntil(() => File.Exists(file)));
 

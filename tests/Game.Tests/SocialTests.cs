@@ -170,15 +170,15 @@ public class SocialTests : IDisposable
         Assert.True(Host.RunUntil(() => Game.Instance != null && Game.Instance.getPlayerBike() != null && Game.Instance.getGameState() == eGameState.play));
         Game.Instance.getPlayerBikeController().Speedometer.KPH = 160;
         GameMessenger.Broadcast(GameMessageType.overtake, 1);
-        GameMessenger.Broadcast(GameMessageType.distancemts, 2750);
-        GameMessenger.Broadcast(GameMessageType.checkpoint);
+        GameMessenger.Broadcast(GameMessageType.distancemts, 1200);   // and some 1000 m ridden at the 20 km/h floor until the time-out,
+        GameMessenger.Broadcast(GameMessageType.checkpoint);          // past the first checkpoint too: three
         GameMessenger.Broadcast(GameMessageType.checkpoint);
         Host.FrameDelta = 0.25f;
         Assert.True(Host.RunUntil(() => GameObject.Find("UiGameOver") != null, 6000));   // time-out, revive offer, end
 
         var a = PlayGamesPlatform.Achievements;
         Assert.All(new[] { "01", "02", "03", "04", "05" }, n => Assert.Equal(2, a["<achievement-id-" + n + ">"].CurrentSteps));
-        Assert.Equal(new[] { "<achievement-id-06>", "<achievement-id-07>", "<achievement-id-11>" }, a.Values.Where(x => x.IsUnlocked).Select(x => x.Id).OrderBy(x => x));
+        Assert.Equal(new[] { "<achievement-id-06>", "<achievement-id-07>", "<achievement-id-08>", "<achievement-id-11>" }, a.Values.Where(x => x.IsUnlocked).Select(x => x.Id).OrderBy(x => x));
         Assert.Equal(2L, PlayGamesPlatform.Scores["<leaderboard-id>"]);
     }
 
@@ -206,7 +206,7 @@ public class SocialTests : IDisposable
     public void LeaderboardScreenListsTheBoardAndAFailedSignInLeadsBackToTheMenu()
     {
         Menu();
-        PlayGamesPlatform.Scores["YOUR_LEADERBOARD_ID"] = 42;           // the board the screen reads, as Play Games holds it
+        PlayGamesPlatform.Scores[AchievementsManager.LeaderboardId] = 42;           // the board the screen reads, as Play Games holds it
         Tap("UiPlay goLeaderboard");
         Assert.True(Until(() => UnityEngine.Object.FindObjectsOfType<LeaderboardContainer>().Any(r => r.gameObject.activeSelf)));
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<LeaderboardContainer>().Select(r => r.GetComponentsInChildren<Text>().Select(t => t.text).ToArray()),
@@ -269,7 +269,7 @@ public class SocialTests : IDisposable
         Menu();
         FacebookLogin();
         var screen = GuiManager.Instance.AddGui("UiChallenge").GetComponent<UIChallengesController>();
-        Assert.NotNull(Call<List<ChallengePlayerData>>(cb => screen.GetData(cb)));
+        Assert.True(Until(() => Configuration.Instance.GetLocalBxPlayerId() != string.Empty));   // the screen's load has signed in
         screen.Invite();
         Assert.True(Until(() => com.bridadex.BxShare.Shares.Count == 1));
 
@@ -293,8 +293,8 @@ public class SocialTests : IDisposable
         Assert.Contains(FirebaseAnalytics.Events, e => e.Name == "ChallengesAcceptedInvite");
 
         FacebookLogin();
-        var screen = GuiManager.Instance.AddGui("UiChallenge").GetComponent<UIChallengesController>();
-        Call<List<ChallengePlayerData>>(cb => screen.GetData(cb));
+        GuiManager.Instance.AddGui("UiChallenge");
+        Assert.True(Until(() => GameObject.Find("_challengeItem(Clone)") != null));   // the screen's rows
         Assert.Contains(inviter.PlayerId, Call<List<string>>(cb => Web.GetFriendList(cb)));
         Assert.Equal(new[] { string.Empty }, Configuration.Instance.GetDynamicLinkIds());   // accepted once
     }

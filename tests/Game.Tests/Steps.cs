@@ -28,6 +28,20 @@ static class Steps
 
     public static void Drive(Game game, float z) => game.getPlayerBike().transform.position = new Vector3(0, 0, z);
 
+    /// <summary>The rider holds (or lets go of) the HUD's throttle button.</summary>
+    public static void Throttle(bool on = true) => GameObject.Find("UiJoystick").SendMessage("pressThrottle", on);
+
+    /// <summary>Holds the throttle and steers from a race's start place onto the line between the traffic's middle lanes (x 0).</summary>
+    public static void Ride()
+    {
+        Throttle();
+        float x = Game.Instance.getPlayerBike().transform.position.x;
+        string side = x < 0 ? "pressRight" : "pressLeft";
+        GameObject.Find("UiJoystick").SendMessage(side, true);
+        Host.RunSeconds(Mathf.Sqrt(Mathf.Abs(x) / 5));   // sideways at 5 m/s per s, and as much again while it eases off
+        GameObject.Find("UiJoystick").SendMessage(side, false);
+    }
+
     /// <summary>Runs until the end of the session has paid its coins (UiGameOver follows the payment).</summary>
     public static void RunToGameOver() => Assert.True(Host.RunUntil(() => GameObject.Find("UiGameOver") != null, 6000));
 

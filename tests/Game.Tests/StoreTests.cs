@@ -24,7 +24,7 @@ public class StoreTests
     static T Screen<T>(string name) where T : Component
     {
         GuiManager.Instance.ChangeGui(name);
-        Host.RunFrames(3);
+        Host.RunSeconds(0.5f);   // its list settles on the first page (the page selects its item)
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 

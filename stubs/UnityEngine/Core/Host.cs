@@ -29,7 +29,7 @@ namespace UnityEngine
 		internal static List<AsyncOperation> operations = new List<AsyncOperation>();
 		internal static List<Action> endOfFrame = new List<Action>();
 		static List<Object> doomed = new List<Object>();
-		static List<KeyValuePair<Object, float>> delayed = new List<KeyValuePair<Object, float>>();
+		static List<KeyValuePair<Object, double>> delayed = new List<KeyValuePair<Object, double>>();
 		static List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
 		internal static bool inFrame;
 		internal static string loadingScene;
@@ -37,7 +37,7 @@ namespace UnityEngine
 		static readonly Assembly engine = typeof(Object).Assembly;
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		internal class Invocation { public MonoBehaviour owner; public string method; public float time, rate; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public double time; public float rate; }
 
 		public static void Reset(string persistentDataPath = null)
 		{
@@ -89,7 +89,7 @@ namespace UnityEngine
 				while (Time.fixedDeltaTime > 0 && Time.fixedTime_ + Time.fixedDeltaTime <= Time.time_ + 1e-5f)
 				{
 					Time.fixedTime_ += Time.fixedDeltaTime; Time.inFixed = true;
-					try { Each("FixedUpdate"); fixedSteps++; RunCoroutines(1); }
+					try { Each("FixedUpdate"); Physics.Simulate(Time.fixedDeltaTime); fixedSteps++; RunCoroutines(1); }
 					finally { Time.inFixed = false; }
 				}
 				RunStarts();
@@ -155,6 +155,8 @@ namespace UnityEngine
 		internal static MethodInfo FindMethod(Type type, string name, object value)
 		{
 			var one = Method(type, name, 1);
+			if (value != null && one != null && !one.GetParameters()[0].ParameterType.IsInstanceOfType(value))   // the overload that takes the value
+				one = type.GetMethods(All).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType.IsInstanceOfType(value)) ?? one;
 			if (value != null && one != null && one.GetParameters()[0].ParameterType.IsInstanceOfType(value)) return one;
 			return Method(type, name, 0) ?? one;
 		}
@@ -172,7 +174,7 @@ namespace UnityEngine
 			catch (ArgumentException e) { Report(e); return null; }
 		}
 		internal static object Call(MonoBehaviour b, string name, params object[] args) => Invoke(b, Method(b.GetType(), name, args.Length), args.Length > 0 ? args[0] : null);
-		static void Report(Exception e) { Exceptions.Add(e); Debug.LogException(e); }
+		internal static void Report(Exception e) { Exceptions.Add(e); Debug.LogException(e); }
 
 		internal static void Send(GameObject[] targets, string name, object value, SendMessageOptions options)
 		{
@@ -245,7 +247,7 @@ namespace UnityEngine
 		internal static void Destroy(Object o, float t)
 		{
 			if (!o) return;
-			if (t > 0) delayed.Add(new KeyValuePair<Object, float>(o, Time.time_ + t));
+			if (t > 0) delayed.Add(new KeyValuePair<Object, double>(o, Time.time_ + t));
 			else if (!doomed.Contains(o)) doomed.Add(o);
 		}
 		internal static void DestroyNow(Object o)
@@ -471,7 +473,7 @@ namespace UnityEngine
 				switch (y)
 				{
 					case IEnumerator inner when !(y is CustomYieldInstruction): c.stack.Push(inner); continue;
-					case WaitForSeconds w: float until = Time.time_ + w.seconds; c.ready = () => Time.frames > f && Time.time_ >= until; break;
+					case WaitForSeconds w: double until = Time.time_ + w.seconds; c.ready = () => Time.frames > f && Time.time_ >= until; break;
 					case WaitForFixedUpdate _: int s = fixedSteps; c.phase = 1; c.ready = () => fixedSteps > s; break;
 					case WaitForEndOfFrame _: c.phase = 2; c.ready = () => true; break;
 					case CustomYieldInstruction cy: c.waitsOutside = true; c.ready = () => Time.frames > f && !cy.keepWaiting; break;

@@ -28,17 +28,18 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		internal static float time_, unscaled, fixedTime_, delta, timeScale_ = 1;
+		internal static double time_, unscaled, fixedTime_;   // doubles, as the engine keeps them: a paused tiny timeScale's steps still add up
+		internal static float delta, timeScale_ = 1;
 		internal static bool inFixed;
 		internal static int frames;
 		public static float deltaTime => inFixed ? fixedDeltaTime : delta;
 		public static float unscaledDeltaTime => Host.FrameDelta;
-		public static float unscaledTime => unscaled;
-		public static float realtimeSinceStartup => unscaled;
+		public static float unscaledTime => (float)unscaled;
+		public static float realtimeSinceStartup => (float)unscaled;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount => frames;
 		public static float timeScale { get { return timeScale_; } set { timeScale_ = Math.Max(0, value); } }
-		internal static void Reset() { time_ = unscaled = fixedTime_ = delta = 0; timeScale_ = 1; frames = 0; fixedDeltaTime = 0.02f; inFixed = false; }
+		internal static void Reset() { time_ = unscaled = fixedTime_ = 0; delta = 0; timeScale_ = 1; frames = 0; fixedDeltaTime = 0.02f; inFixed = false; }
 	}
 
 	public static class Random

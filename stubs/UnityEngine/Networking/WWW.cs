@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: WWW and WWWForm, doing real HTTP on a background thread; a coroutine yielding a WWW waits until it is done.
+// Stands in for the Unity engine: WWW and WWWForm, doing real HTTP (and reading file:// addresses) on a background thread; a coroutine yielding a WWW waits until it is done.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +24,7 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		volatile bool _done;
-		HttpWebRequest _request;
+		WebRequest _request;
 		byte[] _bytes = new byte[0];
 		Texture2D _texture;
 
@@ -34,7 +34,7 @@ namespace UnityEngine
 		{
 			try
 			{
-				_request = (HttpWebRequest)WebRequest.Create(url);
+				_request = WebRequest.Create(url);   // file:// too, as Unity's WWW reads local files
 				if (headers != null)
 					foreach (var h in headers)
 						if (string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase)) _request.ContentType = h.Value;
@@ -51,15 +51,16 @@ namespace UnityEngine
 			try
 			{
 				if (postData != null) using (Stream s = _request.GetRequestStream()) s.Write(postData, 0, postData.Length);
-				HttpWebResponse response;
-				try { response = (HttpWebResponse)_request.GetResponse(); }
-				catch (WebException we) when (we.Response is HttpWebResponse) { response = (HttpWebResponse)we.Response; }
+				WebResponse response;
+				try { response = _request.GetResponse(); }
+				catch (WebException we) when (we.Response is HttpWebResponse) { response = we.Response; }
 				using (response)
 				{
 					var ms = new MemoryStream();
 					using (Stream rs = response.GetResponseStream()) rs.CopyTo(ms);
 					_bytes = ms.ToArray();
-					if ((int)response.StatusCode >= 400) err = (int)response.StatusCode + " " + response.StatusDescription;
+					var http = response as HttpWebResponse;
+					if (http != null && (int)http.StatusCode >= 400) err = (int)http.StatusCode + " " + http.StatusDescription;
 				}
 			}
 			catch (Exception e) { err = e.Message; }

@@ -13,6 +13,8 @@ namespace UnityEngine.SocialPlatforms
 	{
 		string id { get; }
 		string title { get; }
+		Texture2D image { get; }
+		int points { get; }
 	}
 
 	public interface ISocialPlatform

@@ -1,0 +1,29 @@
+// Riding (issue 13): the engine stand-in moves the bike the game's own code drives, answers its casts and sends its triggers.
+using UnityEngine;
+using Xunit;
+using static Steps;
+
+public class RideTests
+{
+    [Fact]
+    public void EndlessRunCrashesIntoTheTrafficOfTheLaneItRidesIn()
+    {
+        var game = Race(eGameMode.OneWay);
+        Throttle(true);
+        GameObject.Find("UiJoystick").SendMessage("pressRight", true);   // onto the next lane's middle
+        Host.RunSeconds(0.5f);
+        GameObject.Find("UiJoystick").SendMessage("pressRight", false);
+        Assert.True(Host.RunUntil(() => game.getPlayerBikeController().Collided, 3000));
+        Assert.True(Host.RunUntil(() => Object.FindObjectOfType<UiRevive>() != null));
+    }
+
+    [Fact]
+    public void PauseThenRestartAsALowSpenderShowsThePushedPack()
+    {
+        Race(eGameMode.OneWay, menu: () => GooglePlayServicesHandler.Instance.PlayerStats.SetPlayerStatType(ePlayerStatType.lowNPSpenders));
+        Host.RunSeconds(10);   // the clock past 8 s, where a float lost the pause's tiny steps
+        GameHost.Send("UiHudQuest pressPause");
+        GameHost.Send("UiGameOptions goRestart");
+        Assert.Equal("UiPushIap UiGameOptions", GameHost.OpenScreens());
+    }
+}
