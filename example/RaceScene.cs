@@ -122,7 +122,7 @@ public static class RaceScene
         caps.radius = 0.4f; caps.height = 2; caps.direction = 2; caps.center = new Vector3(0, 0.7f, 0);
         Set(cc, "_collider", caps);
         bike.GetComponent<Rigidbody>().mass = 600;   // full throttle: the top speed in some seconds
-        Set(cc, "_handlingCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)));   // steering's sideways speed: full at any speed
+        Set(cc, "_handlingCurve", new AnimationCurve(new Keyframe(0, 1f / 3), new Keyframe(1, 1f / 3)));   // steering's sideways speed: a third of the handling's, at any speed (a held button moves a lane in about 2 s)
         foreach (var m in new[] { "_modelLD", "_modelHD" })
         {
             var model = Host.CreatePrefab(m, bike.transform);

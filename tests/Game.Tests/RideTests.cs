@@ -10,9 +10,8 @@ public class RideTests
     {
         var game = Race(eGameMode.OneWay);
         Throttle(true);
-        GameObject.Find("UiJoystick").SendMessage("pressRight", true);   // onto the next lane's middle
-        Host.RunSeconds(0.5f);
-        GameObject.Find("UiJoystick").SendMessage("pressRight", false);
+        GameHost.Send("UiJoystick pressRight true");   // held 2 s: from the line between the lanes into the outer lane
+        GameHost.Send("UiJoystick pressRight false");
         Assert.True(Host.RunUntil(() => game.getPlayerBikeController().Collided, 3000));
         Assert.True(Host.RunUntil(() => Object.FindObjectOfType<UiRevive>() != null));
     }

@@ -38,7 +38,7 @@ static class Steps
         float x = Game.Instance.getPlayerBike().transform.position.x;
         string side = x < 0 ? "pressRight" : "pressLeft";
         GameObject.Find("UiJoystick").SendMessage(side, true);
-        Host.RunSeconds(Mathf.Sqrt(Mathf.Abs(x) / 5));   // sideways at 5 m/s per s, and as much again while it eases off
+        Host.RunSeconds(Mathf.Sqrt(Mathf.Abs(x) / (5f / 3)));   // sideways at 5/3 m/s per s, and as much again while it eases off
         GameObject.Find("UiJoystick").SendMessage(side, false);
     }
 
