@@ -27,8 +27,8 @@ public class TwoPlayerTests : IDisposable
         GameHost.Quit();
         (GameHost.PlayerId, GameHost.PlayerName, GameHost.Friends, GameHost.OpenedFrom, GameHost.ServerDir) = ("fb-" + name, name, friends, openedFrom, Path.Combine(_dir, "server"));
         Assert.True(GameHost.Boot(Path.Combine(_dir, name)));
-        // the game's reachability check gives up after 3 s of frames, which run faster than a first HTTP call of the process
-        Assert.True(Until(() => Call<bool>(cb => Main.Instance.ChallengesWebService.GetInternetConnectionAvailable(cb))));
+        // Mono's first HTTP call of a process takes up to a second, longer than the game's reachability check waits in fast frames
+        new System.Net.WebClient().DownloadString(GameHost.ServerUrl);
         Configuration.Instance.SetTutorialState(MenuTutorial.eTutorialState.finished);
         Configuration.Instance.GameMode.SetDemoRaceFinished();
         Configuration.Instance.SetTutorialControlsShowed();
