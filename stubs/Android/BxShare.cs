@@ -11,6 +11,6 @@ namespace com.bridadex
 		static BxShare() { PluginHost.OnReset(() => Shares.Clear()); }
 
 		public static void Initialize(object activity) { }
-		public static void Share(string subject, string message) { Shares.Add(new[] { subject, message }); }
+		public static void Share(string subject, string message) { Shares.Add(new[] { subject, message }); UnityEngine.Debug.Log("Share sheet: " + subject + ": " + message); }   // the sheet shows the text
 	}
 }

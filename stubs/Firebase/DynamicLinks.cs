@@ -1,6 +1,7 @@
-// Stands in for the Firebase Unity SDK dynamic links (Firebase.DynamicLinks): long links built from their components, short links kept against them, links a test opens.
+// Stands in for the Firebase Unity SDK dynamic links (Firebase.DynamicLinks): long links built from their components, short links kept against them (also in a folder, for other starts), links a test or the start opens.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -36,6 +37,9 @@ namespace Firebase.DynamicLinks
 	{
 		// Kept: each short link made, with the long link and the deep link behind it.
 		public static readonly Dictionary<Uri, DynamicLinkComponents> ShortLinks = new Dictionary<Uri, DynamicLinkComponents>();
+		// Setting: a folder where the short links are also written (short link, then its deep link, a line each), so that
+		// another start opens them; null: kept in memory only.
+		public static string Folder;
 		static readonly Random _random = new Random();
 
 		static DynamicLinks() { PluginHost.OnReset(() => { ShortLinks.Clear(); DynamicLinkReceived = null; }); }
@@ -50,6 +54,7 @@ namespace Firebase.DynamicLinks
 			lock (_random) path = new string(Enumerable.Range(0, length).Select(i => chars[_random.Next(chars.Length)]).ToArray());
 			var url = new Uri("https://" + components.DomainUriPrefix + "/" + path);
 			lock (ShortLinks) ShortLinks[url] = components;
+			if (Folder != null) File.AppendAllText(Path.Combine(Folder, "dynamic-links.txt"), url + " " + components.Link + "\n");
 			return Task.FromResult(new ShortDynamicLink { Url = url });
 		}
 
@@ -58,6 +63,9 @@ namespace Firebase.DynamicLinks
 		{
 			DynamicLinkComponents c;
 			var deep = ShortLinks.TryGetValue(link, out c) ? c.Link : link;
+			string file = Folder == null ? null : Path.Combine(Folder, "dynamic-links.txt");
+			if (c == null && File.Exists(file))
+				foreach (var l in File.ReadAllLines(file)) if (l.StartsWith(link + " ")) deep = new Uri(l.Substring(l.IndexOf(' ') + 1));
 			PluginHost.Post(() => DynamicLinkReceived?.Invoke(null, new ReceivedDynamicLinkEventArgs { ReceivedDynamicLink = new ReceivedDynamicLink { Url = deep } }));
 		}
 	}

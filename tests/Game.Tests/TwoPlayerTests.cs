@@ -27,8 +27,6 @@ public class TwoPlayerTests : IDisposable
         GameHost.Quit();
         (GameHost.PlayerId, GameHost.PlayerName, GameHost.Friends, GameHost.OpenedFrom, GameHost.ServerDir) = ("fb-" + name, name, friends, openedFrom, Path.Combine(_dir, "server"));
         Assert.True(GameHost.Boot(Path.Combine(_dir, name)));
-        // Mono's first HTTP call of a process takes up to a second, longer than the game's reachability check waits in fast frames
-        new System.Net.WebClient().DownloadString(GameHost.ServerUrl);
         Configuration.Instance.SetTutorialState(MenuTutorial.eTutorialState.finished);
         Configuration.Instance.GameMode.SetDemoRaceFinished();
         Configuration.Instance.SetTutorialControlsShowed();
@@ -84,10 +82,12 @@ public class TwoPlayerTests : IDisposable
     {
         Start("bob");
         ChallengeScreen(false);
-        string bob = Configuration.Instance.GetLocalBxPlayerId();
+        GameHost.Send("UiChallenge Invite");   // his invite: a short link shared
+        Assert.True(Until(() => com.bridadex.BxShare.Shares.Count > 0));
+        string link = com.bridadex.BxShare.Shares.Last()[1].Split(' ').Last();
         Start("alice");
         Assert.True(ChallengeScreen().GetChallengePlayerData("fb-bob").isRandomPlayer);
-        Configuration.Instance.AddDynamicLinkId(bob);   // she accepts his invite link: friends on the server
+        Firebase.DynamicLinks.DynamicLinks.Open(new Uri(link));   // she opens it on her phone: friends on the server
         ChallengeScreen();
 
         Start("bob");
