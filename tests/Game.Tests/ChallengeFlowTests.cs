@@ -31,12 +31,6 @@ public class ChallengeFlowTests : IDisposable
         Configuration.Instance.SetTutorialControlsShowed();
     }
 
-    static Player SignIn(string fbId)
-    {
-        Assert.True(Call<bool>(cb => Web.Authenticate(fbId, cb)));
-        return Call<Player>(cb => Web.GetPlayerByFacebookId(fbId, cb));
-    }
-
     /// <summary>Another rider of the game as his phone leaves him on the server: signed in, nickname, push token, Spanish.</summary>
     static Player Rider(string fbId)
     {
@@ -55,16 +49,6 @@ public class ChallengeFlowTests : IDisposable
         data.p2_time = time;
         c.CustomData = new ChallengeCustomDataSerializer().Serialize(data);
         Assert.True(Call<bool>(cb => Web.FinishChallange(c, won, cb)));
-    }
-
-    /// <summary>The signed-in rider challenges fbId with a ghost run of the shipped files; returns that ghost.</summary>
-    static GhostBike Challenges(string fbId, float time, eBike bike = eBike.HondaXR650L, float versionsAhead = 0)
-    {
-        var ghosts = Main.Instance.GhostBikeManager;
-        GhostBike ghost = ghosts.GetGhostBikes(1, eBikeCategory.initial)[0];
-        var custom = new ChallengeCustomDataSerializer().Serialize(new ChallengeCustomData { p1_bike = bike, p1_time = time, match_version = ghosts.GetMatchVersion() + versionsAhead });
-        Assert.NotNull(Call<Challenge>(cb => Web.StartChallange(fbId, custom, ghosts.GhostBikeParser.Serialize(ghost), cb)));
-        return ghost;
     }
 
     /// <summary>The map's multiplayer panel, challenge, play: Facebook sign-in, then UiChallenge loads its rows.</summary>

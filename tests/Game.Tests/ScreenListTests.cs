@@ -15,20 +15,6 @@ public class ScreenListTests : IDisposable
 
     static ChallengesWebService Web => Main.Instance.ChallengesWebService;
 
-    static void SignIn(string fbId)
-    {
-        Assert.True(Call<bool>(cb => Web.Authenticate(fbId, cb)));
-        Call<VELMENIX.Social.Model.Player>(cb => Web.GetPlayerByFacebookId(fbId, cb));   // the server's player, made on first sign-in
-    }
-
-    /// <summary>The signed-in rider challenges fbId with a ghost run of the shipped files, ridden in the given time.</summary>
-    static void Challenges(string fbId, float time)
-    {
-        var ghosts = Main.Instance.GhostBikeManager;
-        var custom = new ChallengeCustomDataSerializer().Serialize(new ChallengeCustomData { p1_bike = eBike.Vespa, p1_time = time, match_version = ghosts.GetMatchVersion() });
-        Assert.NotNull(Call<Challenge>(cb => Web.StartChallange(fbId, custom, ghosts.GhostBikeParser.Serialize(ghosts.GetGhostBikes(1, eBikeCategory.initial)[0]), cb)));
-    }
-
     [Fact]
     public void GameOverStartsTheRaceAgainAndLeadsBackToTheMenu()
     {

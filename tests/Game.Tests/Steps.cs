@@ -1,7 +1,9 @@
-// Steps the job tests share: a race started as the map starts it, the player's coins, waits on the server stand-in.
+// Steps the job tests share: a race started as the map starts it, the player's coins, waits on the server stand-in, sign-in and challenges there.
 using System;
 using System.Threading;
 using UnityEngine;
+using VELMENIX.ChallangeMatchmaking.Model;
+using VELMENIX.Social.Model;
 using Xunit;
 
 static class Steps
@@ -47,6 +49,23 @@ static class Steps
 
     /// <summary>Runs frames, sleeping a little each (the server answers over HTTP), until cond holds.</summary>
     public static bool Until(Func<bool> cond) => Host.RunUntil(() => { Thread.Sleep(1); return cond(); }, 10000);
+
+    /// <summary>Signs the rider in on the server stand-in; his server player (made on first sign-in).</summary>
+    public static Player SignIn(string fbId)
+    {
+        Assert.True(Call<bool>(cb => Main.Instance.ChallengesWebService.Authenticate(fbId, cb)));
+        return Call<Player>(cb => Main.Instance.ChallengesWebService.GetPlayerByFacebookId(fbId, cb));
+    }
+
+    /// <summary>The signed-in rider challenges fbId with a ghost run of the shipped files; returns that ghost.</summary>
+    public static GhostBike Challenges(string fbId, float time, eBike bike = eBike.HondaXR650L, float versionsAhead = 0)
+    {
+        var ghosts = Main.Instance.GhostBikeManager;
+        GhostBike ghost = ghosts.GetGhostBikes(1, eBikeCategory.initial)[0];
+        var custom = new ChallengeCustomDataSerializer().Serialize(new ChallengeCustomData { p1_bike = bike, p1_time = time, match_version = ghosts.GetMatchVersion() + versionsAhead });
+        Assert.NotNull(Call<Challenge>(cb => Main.Instance.ChallengesWebService.StartChallange(fbId, custom, ghosts.GhostBikeParser.Serialize(ghost), cb)));
+        return ghost;
+    }
 
     /// <summary>Runs frames until the call has answered, and gives its answer.</summary>
     public static T Call<T>(Action<Action<T>> call)
