@@ -51,7 +51,7 @@ public class TwoPlayerTests : IDisposable
     {
         GameHost.Send("_challengeItem(Clone) " + tap);
         Assert.True(Until(() => Game.Instance != null && Game.Instance.getGameState() == eGameState.play));
-        Drive(Game.Instance, Game.Instance.Checkpoint.Position);
+        Ride();
         RunToGameOver();
     }
 
