@@ -177,17 +177,14 @@ namespace UnityEngine
 				rb.velocity += rb.transform.forward * (drive / rb.mass * dt);
 				rb.position += rb.velocity * dt;
 			}
-			var all = Colliders(~0);
+			var bodies = Colliders(~0).ToDictionary(c => c, c => c.GetComponentInParent<Rigidbody>());   // each collider's body, once a step
 			var now = new HashSet<(Collider, Collider)>();
-			foreach (var a in all)
-			{
-				var body = a.GetComponentInParent<Rigidbody>();
-				if (body != null)
-					foreach (var b in all)
-						if ((a.isTrigger || b.isTrigger) && b.GetComponentInParent<Rigidbody>() != body && !now.Contains((b, a)) && a.bounds.Intersects(b.bounds)) now.Add((a, b));
-			}
+			foreach (var a in bodies.Keys)
+				if (bodies[a] != null)
+					foreach (var b in bodies.Keys)
+						if ((a.isTrigger || b.isTrigger) && bodies[b] != bodies[a] && !now.Contains((b, a)) && a.bounds.Intersects(b.bounds)) now.Add((a, b));
 			foreach (var p in now) if (!_touching.Contains(p) && !_touching.Contains((p.Item2, p.Item1))) Message(p, "OnTriggerEnter");
-			foreach (var p in _touching) if (!now.Contains(p) && !now.Contains((p.Item2, p.Item1)) && all.Contains(p.Item1) && all.Contains(p.Item2)) Message(p, "OnTriggerExit");
+			foreach (var p in _touching) if (!now.Contains(p) && !now.Contains((p.Item2, p.Item1)) && bodies.ContainsKey(p.Item1) && bodies.ContainsKey(p.Item2)) Message(p, "OnTriggerExit");
 			_touching = now;
 		}
 		static void Message((Collider a, Collider b) p, string name)
