@@ -16,7 +16,7 @@ public static class RaceScene
         ("Checkpoint", new[] { "Checkpoint" }), ("BikeSpawner", new[] { "BikeSpawner" }),
         ("IACarSpawner", new[] { "IACarVelocities", "IACarSpawner" }), ("RoadSpawner", new[] { "RoadSpawner" }),
         ("BikeRaceInfoController", new[] { "BikeRaceInfoController" }), ("CurvyVariation", new[] { "CurveMaterialList", "CurvyVariationOverTime" }),
-        ("WeatherController", new[] { "WeatherController" }), ("FPS", new[] { "FPS" }),
+        ("WeatherController", new[] { "WeatherController" }),
         ("EnviromentSound", new[] { "UnityEngine.AudioSource", "EnviromentSoundController" }), ("BikeSound", new[] { "UnityEngine.AudioSource", "BikeSoundController" }),
         ("QuestManager", new[] { "QuestManager" }), ("AchievementsManager", new[] { "AchievementsManager" }),
     };

@@ -74,7 +74,7 @@ public class FirebaseMessagingManager : MonoBehaviour
 
                 data.Add("title", title);
                 data.Add("body", body);
-                dataReceived.Add(title, body);
+                dataReceived[title] = body;
             }
 
             if (e.Message.From.Length > 0)

@@ -328,11 +328,11 @@ public class ScoresManager : MonoBehaviour
 			float nightModeBonus = 0;
 			float weatherModeBonus = 0;
 			
-			if(Configuration.Instance.Weather.getNightMode(Configuration.Instance.GameMode.GetStoryMode(),_computeDistanceAndWeather, Configuration.Instance.Weather.GetWeatherRandomMode()))
+			if(Configuration.Instance.Weather.getNightMode(Configuration.Instance.GameMode.GetStoryMode(),false, Configuration.Instance.Weather.GetWeatherRandomMode()))
 			{
 				nightModeBonus = 0.2f;
 			}
-			switch(Configuration.Instance.Weather.getWeather(Configuration.Instance.GameMode.GetStoryMode(),_computeDistanceAndWeather, Configuration.Instance.Weather.GetWeatherRandomMode()))
+			switch(Configuration.Instance.Weather.getWeather(Configuration.Instance.GameMode.GetStoryMode(),false, Configuration.Instance.Weather.GetWeatherRandomMode()))
 			{
 			case eWeather.storm:
 				weatherModeBonus = 0.3f;

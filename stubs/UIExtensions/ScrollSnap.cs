@@ -21,7 +21,8 @@ namespace UnityEngine.UI.Extensions
 
 		Transform Pages { get { return Content != null ? Content : transform; } }
 
-		void Start() { if (_target < 0) centerPage(StartingScreen); }
+		// The library starts on its starting page without a page-changed event.
+		void Start() { if (_target < 0) MoveTo(StartingScreen); }
 
 		public void AddChild(GameObject go) { go.transform.SetParent(Pages, false); }
 
@@ -39,11 +40,19 @@ namespace UnityEngine.UI.Extensions
 
 		public GameObject GetChildrenSelected() { return Pages.childCount > CurrentPage ? Pages.GetChild(CurrentPage).gameObject : null; }
 
+		// As the library does: the page is current and the page-changed event fires at once; the move goes on over the frames.
 		public void centerPage(int index)
+		{
+			MoveTo(index);
+			OnSelectionPageChangedEvent.Invoke();
+		}
+
+		void MoveTo(int index)
 		{
 			_target = Mathf.Clamp(index, 0, Mathf.Max(0, Pages.childCount - 1));
 			_from = Along(Pages.localPosition);
 			_elapsed = 0;
+			CurrentPage = _target;
 		}
 
 		void Update()
@@ -52,10 +61,7 @@ namespace UnityEngine.UI.Extensions
 			_elapsed += Time.unscaledDeltaTime;
 			float t = Mathf.Clamp01(_elapsed / SnapSeconds);
 			Pages.localPosition = Offset(Mathf.Lerp(_from, -_target * PageSize, t));
-			if (t < 1) return;
-			CurrentPage = _target;
-			_target = -1;
-			OnSelectionPageChangedEvent.Invoke();
+			if (t >= 1) _target = -1;
 		}
 	}
 

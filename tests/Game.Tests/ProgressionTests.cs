@@ -71,7 +71,7 @@ public class ProgressionTests
     }
 
     [Fact]
-    public void DecliningTheDemoRaceSkipsTheTutorialWithAVespaAndARiderButNoCoins()
+    public void DecliningTheDemoRaceSkipsTheTutorialWithAVespaAndARiderButNoCoinsAndTheGarageThenPaysTheDailyGiftOnce()
     {
         Assert.True(GameHost.Boot());
         Tap("UiPlay goPlay");
@@ -84,7 +84,13 @@ public class ProgressionTests
         Assert.Equal(0f, Coins);
         Assert.Equal(new[] { "SkipTutorial", "EndTutorial" }, Events.Where(e => e.EndsWith("Tutorial") && e != "StartTutorial"));
 
-        Tap("UiMotoSelection goBack");
+        PlayerPrefs.SetString("DailyGiftNextTime", Configuration.Instance.Time.Serialize(DateTime.Now.AddDays(-1)));   // a new day
+        Tap("UiMotoSelection goNext");
+        Tap("UiMenuMap OnBack");                                                                // the garage pays the daily gift ...
+        Assert.True(Until(() => PlayerPrefs.GetInt("DailyGiftIndex", 0) == 1));
+        Tap("UiMotoSelection goBack");                                                          // ... and the menu does not pay it again
+        Assert.Equal((float)DailyGiftManager.Instance.GetGiftCoins(eDailyGift.day1), Coins);
+        Assert.Empty(Host.Exceptions);
         Tap("UiPlay goPlay");                                                                   // the demo is not offered again
         Assert.Equal("UiMotoSelection", GameHost.OpenScreens());
     }

@@ -312,7 +312,9 @@ public class RaceRulesTests : IDisposable
     [InlineData(60, true)]
     public void PartsMarkedForCullingAreSwitchedOffWhenTheLastSecondWasSlow(int fps, bool kept)
     {
-        Race(eGameMode.OneWay);
+        Race(eGameMode.OneWay, menu: () => Host.RunSeconds(1.1f));   // a second on the menu: FPS has counted it
+        var roads = UnityEngine.Object.FindObjectsOfType<RoadTypeEnvironment>();   // the first modules, loaded at the full 30
+        Assert.True(roads.Length > 0 && roads.All(r => r.transform.Find("Scenery").gameObject.activeSelf));
         Host.FrameDelta = 1f / fps;
         Host.RunSeconds(2.1f);
         Assert.InRange(FPS.Instance.LastFps, fps, fps + 1);

@@ -41,9 +41,9 @@ public class RaceTests
     {
         var game = Race(eGameMode.OneWay, menu: () =>
         {
-            // the endless bonus reads the weather kept for a scored run: night +20 %, storm +30 %
-            Configuration.Instance.Weather.setWeather(eWeather.storm, false, true);
-            Configuration.Instance.Weather.setNightMode(true, false, true);
+            // the endless bonus reads the player's weather and night choice on the map: night +20 %, storm +30 %
+            Configuration.Instance.Weather.setWeather(eWeather.storm);
+            Configuration.Instance.Weather.setNightMode(true);
         });
         float before = Coins;
         game.getPlayerBikeController().Speedometer.KPH = 150;

@@ -12,20 +12,20 @@ using static Steps;
 public class TwoPlayerTests : IDisposable
 {
     readonly string _dir = Path.Combine(Path.GetTempPath(), "two-players-" + Guid.NewGuid().ToString("N"));
-    readonly (string, string, string) _settings = (GameHost.PlayerId, GameHost.PlayerName, GameHost.Friends);
+    readonly (string, string) _settings = (GameHost.PlayerId, GameHost.PlayerName);
 
     public void Dispose()
     {
         GameHost.Quit();
-        (GameHost.PlayerId, GameHost.PlayerName, GameHost.Friends) = _settings;
+        (GameHost.PlayerId, GameHost.PlayerName) = _settings;
         GameHost.OpenedFrom = GameHost.ServerDir = null;
     }
 
     /// <summary>A start of the player's phone (his own save folder, Facebook id fb-name) on the shared server folder.</summary>
-    void Start(string name, string friends = "", string openedFrom = null)
+    void Start(string name, string openedFrom = null)
     {
         GameHost.Quit();
-        (GameHost.PlayerId, GameHost.PlayerName, GameHost.Friends, GameHost.OpenedFrom, GameHost.ServerDir) = ("fb-" + name, name, friends, openedFrom, Path.Combine(_dir, "server"));
+        (GameHost.PlayerId, GameHost.PlayerName, GameHost.OpenedFrom, GameHost.ServerDir) = ("fb-" + name, name, openedFrom, Path.Combine(_dir, "server"));
         Assert.True(GameHost.Boot(Path.Combine(_dir, name)));
         Configuration.Instance.SetTutorialState(MenuTutorial.eTutorialState.finished);
         Configuration.Instance.GameMode.SetDemoRaceFinished();
@@ -46,9 +46,20 @@ public class TwoPlayerTests : IDisposable
         return UnityEngine.Object.FindObjectOfType<UIChallengesController>();
     }
 
-    /// <summary>Taps the first row's button and rides the race that follows past its finish.</summary>
+    /// <summary>The player's invite from UiChallenge: the short link shared.</summary>
+    static string Invite()
+    {
+        GameHost.Send("UiChallenge Invite");
+        Assert.True(Until(() => com.bridadex.BxShare.Shares.Count > 0));
+        return com.bridadex.BxShare.Shares.Last()[1].Split(' ').Last();
+    }
+
+    /// <summary>Taps the first row's button (shown: Challenge for ChallengeOnClick, Play for PlayOnClick) and rides the
+    /// race that follows past its finish.</summary>
     static void Race(string tap)
     {
+        var row = GameObject.Find("_challengeItem(Clone)");
+        Assert.True(row.transform.Find("_button" + tap.Replace("OnClick", "")).gameObject.activeSelf);
         GameHost.Send("_challengeItem(Clone) " + tap);
         Assert.True(Until(() => Game.Instance != null && Game.Instance.getGameState() == eGameState.play));
         Ride();
@@ -62,7 +73,9 @@ public class TwoPlayerTests : IDisposable
     {
         Start("bob");
         ChallengeScreen(false);
-        Start("alice", "fb-bob=Bob");
+        string link = Invite();
+        Start("alice");
+        Firebase.DynamicLinks.DynamicLinks.Open(new Uri(link));   // she opens his invite: her one row is her friend Bob's
         ChallengeScreen();
         Race("ChallengeOnClick");
 
@@ -72,7 +85,7 @@ public class TwoPlayerTests : IDisposable
         Assert.True(Until(() => GameObject.Find("_challengeItem(Clone)") != null));
         Race("PlayOnClick");
 
-        Start("alice", "fb-bob=Bob");
+        Start("alice");
         Assert.StartsWith("bob ", Received);
         Assert.Equal("bob", ChallengeScreen().GetFinishedChallengesUIData().Single().oponentName);
     }
@@ -82,9 +95,7 @@ public class TwoPlayerTests : IDisposable
     {
         Start("bob");
         ChallengeScreen(false);
-        GameHost.Send("UiChallenge Invite");   // his invite: a short link shared
-        Assert.True(Until(() => com.bridadex.BxShare.Shares.Count > 0));
-        string link = com.bridadex.BxShare.Shares.Last()[1].Split(' ').Last();
+        string link = Invite();   // his invite: a short link shared
         Start("alice");
         Assert.True(ChallengeScreen().GetChallengePlayerData("fb-bob").isRandomPlayer);
         Firebase.DynamicLinks.DynamicLinks.Open(new Uri(link));   // she opens it on her phone: friends on the server

@@ -404,7 +404,6 @@ namespace UnityEngine.UI.Extensions
         {
             if (_active)
             {
-                _active = false;
                 UISoundController.Instance.playButtonSound();
                 BxWrapper.Instance.Share(string.Empty, "Hey! I'm playing Moto Traffic Race. Get your motorcycle and let's ride!");
                 JPAnalyticsController.Instance.ButtonPress("goShare");
@@ -415,7 +414,6 @@ namespace UnityEngine.UI.Extensions
         {
             if (_active)
             {
-                _active = false;
                 UISoundController.Instance.playButtonSound();
                 BxWrapper.Instance.Rate(BxWrapper.Instance.GetStringProperty("market_url", "https://play.google.com/store/apps/details?id=com.quanetor.mototrafficrace2"));
                 JPAnalyticsController.Instance.ButtonPress("goRate");
