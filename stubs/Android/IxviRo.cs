@@ -37,7 +37,7 @@ namespace com.bridadex
 		public static void ShowRewardedAd(string action) { Show("ShowRewardedAd:" + action, "onAdRewardedClosedResult", RewardedCompleted ? "true" : "false", true); }
 		static void Show(string ad, string callback, string result, bool shown)
 		{
-			if (shown) Ads.Add(ad);
+			if (shown) { Ads.Add(ad); UnityEngine.Debug.Log("Ad shown: " + ad + (result == null ? "" : " (completed: " + result + ")")); }
 			UnityPlayer.UnitySendMessage(Listener, callback, result);
 		}
 
@@ -47,7 +47,7 @@ namespace com.bridadex
 		public static void SetBannerPosition(int position) { BannerPosition = position; }
 		public static void EnterInGame() { BannerShowing = false; }
 		public static void ExitInGame() { BannerShowing = AdsEnabled; }
-		public static void ShowNativeAd() { NativeAdShowing = AdsEnabled; }
+		public static void ShowNativeAd() { NativeAdShowing = AdsEnabled; if (AdsEnabled) UnityEngine.Debug.Log("Ad shown: native ad"); }
 		public static void HideNativeAd() { NativeAdShowing = false; }
 
 		// Remote config: the published value, else the default the caller passes.
@@ -57,7 +57,7 @@ namespace com.bridadex
 		public static string GetCountry(string defaultCountry) { return defaultCountry; }
 		public static string GetCrossPromotionAds() { return CrossPromotionAds; }
 
-		public static void Share(string subject, string message, string url) { Shares.Add(new[] { subject, message, url }); }
+		public static void Share(string subject, string message, string url) { Shares.Add(new[] { subject, message, url }); UnityEngine.Debug.Log("Share sheet: " + subject + ": " + message + " " + url); }
 		public static bool isConsentAccepted() { return ConsentAccepted; }
 		public static void saveConsentAccepted(bool accepted) { ConsentAccepted = accepted; }
 	}

@@ -35,6 +35,7 @@ namespace com.bridadex.notifications
 			{
 				NameId = nameID, Title = title, ExactTime = exactTime, TimeToShow = timeToShow, ShowAt = DateTime.Now.AddMilliseconds(timeToShow)
 			});
+			UnityEngine.Debug.Log("Notification scheduled: " + nameID + " at " + Scheduled[Scheduled.Count - 1].ShowAt.ToString("u") + ": " + title);
 		}
 
 		public static void removeNotification(string nameID) { Scheduled.RemoveAll(n => n.NameId == nameID); }

@@ -1,4 +1,4 @@
-// Stands in for the NativeShare plugin (the static 7-argument Share of the "unity-native-sharing" plugin): shares kept instead of the system share sheet.
+// Stands in for the NativeShare plugin (the static 7-argument Share of the "unity-native-sharing" plugin): shares kept, and printed as the system share sheet shows them.
 using System.Collections.Generic;
 
 public static class NativeShare
@@ -13,5 +13,6 @@ public static class NativeShare
 	public static void Share(string body, string filePath, string url, string subject, string mimeType, bool chooser, string chooserText)
 	{
 		Shares.Add(new Shared { Body = body, FilePath = filePath });
+		UnityEngine.Debug.Log("Share sheet: " + body + " [" + filePath + "]");
 	}
 }
