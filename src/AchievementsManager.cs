@@ -144,9 +144,8 @@ public class AchievementsManager : MonoBehaviour
             GooglePlayServicesHandler.Instance.Achievements.IncrementAchievement("<achievement-id-04>", kilometros);
             GooglePlayServicesHandler.Instance.Achievements.IncrementAchievement("<achievement-id-05>", kilometros);
 
-            // All metres go to the leaderboard total, but only the whole kilometres leave the
-            // pending count.
-            _totaldistancemts += _distancemts;
+            // Only the whole kilometres go to the leaderboard total and leave the pending count.
+            _totaldistancemts += kilometros * 1000;
             _distancemts -= kilometros * 1000;
         }
 
