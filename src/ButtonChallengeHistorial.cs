@@ -64,7 +64,7 @@ public class ButtonChallengeHistorial : MonoBehaviour
         Vector3 endPoint = _buttonClaim.gameObject.transform.position;
 
         // Claim is hidden before the server check so a second tap cannot claim again while
-        // waiting. It comes back only when the check fails.
+        // waiting. It comes back only when the check or the acknowledgement fails.
         _buttonClaim.SetActive(false);
 
         FindObjectOfType<UIServerChallengeCheck>().CheckServer(delegate (bool a)
@@ -73,6 +73,12 @@ public class ButtonChallengeHistorial : MonoBehaviour
             {            
                 _ChallengesController.SetChallengeAcknowledgedResult(_challengeData, delegate (bool result)
                 {
+                    if (!result)
+                    {
+                        _buttonClaim.SetActive(true);
+                        return;
+                    }
+
                     float rewardCoins = 0;
                    
                     // The local player's bike category is always passed first and the opponent's
