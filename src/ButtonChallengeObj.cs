@@ -220,6 +220,7 @@ public class ButtonChallengeObj : MonoBehaviour
                     // The timeout runs alongside the request. Whichever of the two sets
                     // _dataLoaded first wins, and a response arriving after the timeout is
                     // ignored.
+                    _dataLoaded = false;
                     StartCoroutine(iCheckTimeout(Main.Instance.ChallengesWebService.Timeout));                
 
                     Debug.Log("Challenge ChallangeReceiverPlayMatch init...");
@@ -370,7 +371,6 @@ public class ButtonChallengeObj : MonoBehaviour
     {
         if (_active)
         {
-            _active = false;
             _buttonPlay.SetActive(true);
         }
     }
