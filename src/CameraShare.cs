@@ -42,7 +42,7 @@ public class CameraShare : MonoBehaviour
 			Texture2D texture = new Texture2D(m_render.width, m_render.height); 
 			texture.ReadPixels(m_camera.pixelRect, 0, 0);
 			texture.Apply();
-			m_camera.targetTexture = m_render;
+			m_camera.targetTexture = null;
 			if(m_callback!=null)
 				m_callback(texture);
 
