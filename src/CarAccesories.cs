@@ -106,6 +106,7 @@ public class CarAccesories : MonoBehaviour {
 		// May be called before Start, so the controller is fetched if not yet set.
 		if(_carController == null){
 			_carController = GetComponent<CarController>();
+			_carType = _carController.BikeType;
 		}
         // Each system is scaled by the bought accessory level for this bike type, using the same
         // step factor.
