@@ -674,7 +674,10 @@ public class CarController : MonoBehaviour{
         }
         // Braking lowers the forward speed directly by breakForce per second rather than through
         // the wheel collider.
-        _velocidad -= breakForce * Time.fixedDeltaTime * Vector3.forward;
+        if (wheel == wheelR)
+        {
+            _velocidad -= breakForce * Time.fixedDeltaTime * Vector3.forward;
+        }
 
     }
 
@@ -793,7 +796,7 @@ public class CarController : MonoBehaviour{
 
         RaycastHit hit;
 
-		Ray r = new Ray(transform.position + Vector3.up + Vector3.forward, (transform.position + (transform.position - previousPosition)) + Vector3.up);
+		Ray r = new Ray(transform.position + Vector3.up + Vector3.forward, transform.position - previousPosition);
 
 		Debug.DrawRay(r.origin, r.direction, Color.magenta);
 
