@@ -173,7 +173,7 @@ public class CarDriver  : MonoBehaviour
             bodyAnimationController();
         }
 
-        if (_actualArm)
+        if (_actualArm && inputer != null)
             armAnimationController();
     }
 
