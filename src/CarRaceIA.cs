@@ -193,7 +193,7 @@ public class CarRaceIA : MonoBehaviour
 
  
     /// <summary>
-    /// Takes the first hit tagged IACarCollider or MotoCollider, radius 0.3. SphereCastAll results
+    /// Takes the first hit tagged IACarCollider or MotoCollider, other than this car's own, radius 0.3. SphereCastAll results
     /// are not sorted by distance. A null gameObject means nothing was found.
     /// </summary>
     private sObstacle RaycastCar(Vector3 pos, Vector3 dir, float dist)
@@ -207,7 +207,7 @@ public class CarRaceIA : MonoBehaviour
         RaycastHit[] hit = Physics.SphereCastAll(pos, 0.3f, dir, dist);
         foreach (var obs in hit)
         {
-            if (obs.collider.gameObject.tag == "IACarCollider" || obs.collider.gameObject.tag == "MotoCollider")
+            if ((obs.collider.gameObject.tag == "IACarCollider" || obs.collider.gameObject.tag == "MotoCollider") && obs.collider.gameObject != _carController.Collider.gameObject)
             {
                 s.gameObject = obs.collider.gameObject;
                 s.hitPoint = obs.point;
