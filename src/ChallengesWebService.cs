@@ -212,7 +212,7 @@ public class ChallengesWebService : MonoBehaviour
     {
         VELMENIXClient.instance.challenges.RequestPlayerActiveChallenges(m_localMatchmakingPlayer.PlayerId, 0, 10, (List<Challenge> challanges, VELMENIXError error) =>
         {
-            foreach (Challenge c in challanges)
+            foreach (Challenge c in challanges ?? new List<Challenge>())
             {
             }
 
@@ -401,14 +401,14 @@ public class ChallengesWebService : MonoBehaviour
     public void AcknowledgeChallengeResult(Challenge challenge, System.Action<bool> callback)
     {
         // Tries to acknowledge for Player1 and only tries Player2 when the first call returns an
-        // error. The callback reports true only when both calls return errors.
+        // error. The callback reports true when either call succeeds.
         VELMENIXClient.instance.challenges.AcknowledgeChallengeResult(challenge.ChallangeId, challenge.Player1.PlayerId, (Challenge a, VELMENIXError e1) =>
         {
             if (e1 != null)
             {
                 VELMENIXClient.instance.challenges.AcknowledgeChallengeResult(challenge.ChallangeId, challenge.Player2.PlayerId, (Challenge b, VELMENIXError e2) =>
                 {
-                    if (e2 != null)
+                    if (e2 == null)
                     {
                         callback(true);
                         UnityEngine.Debug.Log("AcknowledgeChallengeResult ok");
@@ -421,7 +421,7 @@ public class ChallengesWebService : MonoBehaviour
             }
             else
             {
-                callback(false);
+                callback(true);
             }
         });
     }
