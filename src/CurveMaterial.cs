@@ -72,7 +72,8 @@ public class CurveMaterial : MonoBehaviour
 			{
 				for (int i = materialsToCurve.Length-1; i >= 0; i--)
 				{
-					mController.AddMaterial(materialsToCurve[i]);
+					if (materialsToCurve[i] != null)
+						mController.AddMaterial(materialsToCurve[i]);
 				}
 			}
 		}
