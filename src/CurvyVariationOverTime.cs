@@ -105,11 +105,11 @@ public class CurvyVariationOverTime : MonoBehaviour {
 		Vector2 result = Vector2.zero;
 		AnimationCurve animationCurve = curve.interpolation;
 		
-		// An empty curve contributes zero. The loop wraps distance past the last key's time, which
-		// must be positive for the loop to end. With a last key at 1, distance 2.3 becomes 0.3.
+		// An empty curve contributes zero. The loop wraps distance past the last key's time only when
+		// that time is positive. With a last key at 1, distance 2.3 becomes 0.3.
 		if (animationCurve.length > 0) 
 		{
-			while (curve.distance >= animationCurve.keys [animationCurve.length - 1].time)
+			while (animationCurve.keys [animationCurve.length - 1].time > 0 && curve.distance >= animationCurve.keys [animationCurve.length - 1].time)
 				curve.distance -= animationCurve.keys [animationCurve.length - 1].time;
 				
 			result = curve.axis * animationCurve.Evaluate (curve.distance);
