@@ -108,7 +108,7 @@ public class DynamicLinksManager : MonoBehaviour
             PathLength = DynamicLinkPathLength.Unguessable
         };
 
-        DynamicLinks.GetShortLinkAsync(_components,options).ContinueWith(continueWithTask);
+        DynamicLinks.GetShortLinkAsync(_components,options).ContinueWith(continueWithTask, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
 
