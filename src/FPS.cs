@@ -61,7 +61,10 @@ public class FPS : MonoBehaviour
 		if (_active)
 
 		{
-			text.gameObject.SetActive(true);
+			if (text != null)
+			{
+				text.gameObject.SetActive(true);
+			}
 			_timer = 0;
 			_fps = 0;
 		}
