@@ -62,6 +62,7 @@ public class FacebookManager<T> : MonoBehaviour where T : AUserData, new()
             FB.Init(InitCallback, OnHideUnity,null);
         else
         {
+            _initialized = true;
             FB.ActivateApp();
             CheckLogin();
         }
