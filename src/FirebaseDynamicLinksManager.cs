@@ -75,7 +75,7 @@ public class FirebaseDynamicLinksManager : MonoBehaviour
                 PathLength = DynamicLinkPathLength.Unguessable,
             };
 
-            DynamicLinks.GetShortLinkAsync(_components, options).ContinueWith(task => { continueWithTask(task); });
+            DynamicLinks.GetShortLinkAsync(_components, options).ContinueWith(task => { continueWithTask(task); }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
 

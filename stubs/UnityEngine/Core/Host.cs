@@ -51,6 +51,14 @@ namespace UnityEngine
 			Application.persistentDataPath = persistentDataPath ?? Path.Combine(Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Application.persistentDataPath);
 			PlayerPrefs.Load();
+			System.Threading.SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
+		}
+
+		// The engine's main-thread context: work posted to it (a task continuation scheduled with
+		// FromCurrentSynchronizationContext) runs at the start of the next frame.
+		sealed class MainThreadContext : System.Threading.SynchronizationContext
+		{
+			public override void Post(System.Threading.SendOrPostCallback d, object state) => PluginHost.Post(() => d(state));
 		}
 
 		public static GameObject CreatePrefab(string name, Transform parent = null)
