@@ -805,7 +805,11 @@ public class Game : MonoBehaviour
 					// A crash in a race ends it with no revive offer.
 					if(_playerBikeController.Collided)
 					{
-						JPAnalyticsController.Instance.LevelDie(getGameMode().ToString());
+						if(!_levelDieEventSended)
+						{
+							_levelDieEventSended=true;
+							JPAnalyticsController.Instance.LevelDie(getGameMode().ToString());
+						}
 						setGameState(eGameState.end);
 						_playerBikeController.Finish = true;
 					}
