@@ -55,6 +55,17 @@ public class GhostBikeFilesList : MonoBehaviour
 
 	}
 
+	bool HasFreeFile(eBikeCategory category, int minseed, int maxseed)
+	{
+		foreach (sGhostFileInfo info in _FileNames)
+		{
+			if (info.Category == category && info.TrafficSeed >= minseed && info.TrafficSeed < maxseed && !CheckInAuxList(info.Name))
+				return true;
+		}
+
+		return false;
+	}
+
 	public TextAsset GetFile(eBikeCategory category, float max, float min, int trafficseed)
 	{
 		string filename = GetFileName (category, max, min, trafficseed);
@@ -88,7 +99,7 @@ public class GhostBikeFilesList : MonoBehaviour
 		if (filteredlist.Count > 0)
 			filename = filteredlist [Random.Range (0, filteredlist.Count)];
 		else
-			filename = GetFileName (category, max + 1, min - 1, trafficseed);
+			filename = HasFreeFile (category, trafficseed, trafficseed + 1) ? GetFileName (category, max + 1, min - 1, trafficseed) : GetWorstGhostFileName (category, 2, trafficseed);
 
 
 		// The picked name is recorded so the next pick in the same round skips it.
@@ -120,7 +131,7 @@ public class GhostBikeFilesList : MonoBehaviour
 			filename = filteredlist [Random.Range (0, maxrange)];
 		}
 		else if (range > 20)
-			filename = GetWorstGhostFileName (Category, range, Random.Range(0,10));
+			filename = HasFreeFile (Category, 0, 10) ? GetWorstGhostFileName (Category, range, Random.Range(0,10)) : string.Empty;
 		else
 			filename = GetWorstGhostFileName (Category, range+2, trafficseed);
 		
