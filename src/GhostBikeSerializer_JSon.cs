@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using VELMENIX.Util;
 
@@ -29,12 +30,12 @@ public class GhostBikeSerializer_JSon : GhostBikeSerializerAbstract
         // fallbacks.
         JSONNode json = JSON.Parse(filedata);
 
-        _Ghost.Time = float.Parse(json["time"]);
+        _Ghost.Time = float.Parse(json["time"], CultureInfo.InvariantCulture);
         _Ghost.Bike = (eBike)int.Parse(json["bike"]);
         _Ghost.Category = (eBikeCategory)int.Parse(json["category"]);
 
         JSONNode jcolor = json["paint"];
-        _Ghost.Color = new Color(float.Parse(jcolor["r"]), float.Parse(jcolor["g"]), float.Parse(jcolor["b"]));
+        _Ghost.Color = new Color(float.Parse(jcolor["r"], CultureInfo.InvariantCulture), float.Parse(jcolor["g"], CultureInfo.InvariantCulture), float.Parse(jcolor["b"], CultureInfo.InvariantCulture));
         _Ghost.Driver = (eDriver)int.Parse(json["driver"]);
 
         _Ghost.Country = json["country"];
