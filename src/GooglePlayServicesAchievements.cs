@@ -112,6 +112,7 @@ public class GooglePlayServicesAchievements
                         }
                         // The index is reset so user details go into the same rows in the order
                         // users come back.
+                        Array.Resize(ref usersIds, i);
                         i = 0;
 
                         PlayGamesPlatform.Instance.LoadUsers(usersIds, (usersData) =>
