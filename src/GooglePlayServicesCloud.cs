@@ -79,7 +79,9 @@ public class GooglePlayServicesCloud : MonoBehaviour {
                                                                 ConflictResolutionStrategy.UseLongestPlaytime,
                                                                 (status, game) =>
                                                                 {
-                                                                    savedGameClient.ReadBinaryData(game, OnSavedGameDataRead);
+                                                                    if (status == SavedGameRequestStatus.Success) {
+                                                                        savedGameClient.ReadBinaryData(game, OnSavedGameDataRead);
+                                                                    }
                                                                 });
         }
     }
@@ -112,6 +114,10 @@ public class GooglePlayServicesCloud : MonoBehaviour {
                                                                 ConflictResolutionStrategy.UseLongestPlaytime,
                                                                 (status, game) =>
                                                                 {
+                                                                    if (status != SavedGameRequestStatus.Success) {
+                                                                        OnSavedGameWritten(status, game);
+                                                                        return;
+                                                                    }
                                                                     // The stored play time feeds the longest-playtime
                                                                     // conflict rule, so pass the real total.
                                                                     SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();
