@@ -94,6 +94,7 @@ public class GooglePlayServicesHandler : MonoBehaviour {
     {
         _timer = 0; 
         _waiting = true;
+        StopAllCoroutines();
         StartCoroutine(CheckTimeuot());
     }
 
@@ -129,7 +130,7 @@ public class GooglePlayServicesHandler : MonoBehaviour {
 	public void Login(LoginDelegate pCallback){
         if (_initialized)
         {
-            _Ext_LoginCallback = pCallback;
+            _Ext_LoginCallback = _waiting ? _Ext_LoginCallback + pCallback : pCallback;
 
             if (!_autenticated)
             {
@@ -139,7 +140,7 @@ public class GooglePlayServicesHandler : MonoBehaviour {
             }
             else
             {
-                if (pCallback != null)
+                if (pCallback != null && !_waiting)
                 {
                     pCallback(true);
                 }
@@ -184,6 +185,7 @@ public class GooglePlayServicesHandler : MonoBehaviour {
                         // but does not call back again.
                         if (_waiting)
                         {
+                            _waiting = false;
                             if (_Ext_LoginCallback != null)
                             {
                                 _Ext_LoginCallback(success);
@@ -192,6 +194,15 @@ public class GooglePlayServicesHandler : MonoBehaviour {
                         }
                     
                     });
+            }
+            else
+            {
+                _waiting = false;
+                if (_Ext_LoginCallback != null)
+                {
+                    _Ext_LoginCallback(true);
+                    _Ext_LoginCallback = null;
+                }
             }
 
         }

@@ -139,6 +139,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
 		public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(c => c.owner == this && c.root == routine);
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+		public void StopAllCoroutines() => Host.StopCoroutines(c => c.owner == this);
 		public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time, -1);
 	}
 }
