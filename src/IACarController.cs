@@ -22,6 +22,7 @@ public class IACarController : MonoBehaviour
     private float _randomLaneDisplacement = 0;
 
     private bool _cambioCarrilAutomatico;
+    private Coroutine _cambioCarrilCoroutine;
     private bool _forward;
     private bool _isActive;
     private bool _colision;
@@ -397,10 +398,10 @@ public class IACarController : MonoBehaviour
         if (_CambiaCarril && !IsDrunkDriver &&_multiLaneActions)
         {
             // Restarting the coroutine keeps only one lane-change loop running per car.
-            if (_cambioCarrilAutomatico)
-                StopCoroutine(iCambiarCarrilAutomatico());
+            if (_cambioCarrilCoroutine != null)
+                StopCoroutine(_cambioCarrilCoroutine);
             _cambioCarrilAutomatico = true;
-            StartCoroutine(iCambiarCarrilAutomatico());
+            _cambioCarrilCoroutine = StartCoroutine(iCambiarCarrilAutomatico());
         }
     }
 
@@ -425,11 +426,11 @@ public class IACarController : MonoBehaviour
         switch (_numeroCarril)
         {
             case 0:
-                if (!detectFrontRightCars())
+                if (!(_forward ? detectFrontRightCars() : detectFrontLeftCars()))
                     _numeroCarril++;
                 break;
             case 1:
-                if (!detectFrontLeftCars())
+                if (!(_forward ? detectFrontLeftCars() : detectFrontRightCars()))
                     _numeroCarril--;
                 break;
             case 2:
