@@ -46,7 +46,7 @@ namespace Language.Components
             if (m_forceUpper)
             {
                 // Upper-casing follows the current thread culture, not the active language.
-                m_cachedLanguageValue = m_cachedLanguageValue.ToUpper();
+                m_cachedLanguageValue = m_cachedLanguageValue.Replace("\\n","\n").ToUpper();
             }
             if (!m_cachedLanguageValue.Equals(string.Empty))
             {
