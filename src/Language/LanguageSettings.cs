@@ -64,7 +64,7 @@ namespace Language {
         public static void UpdateComponents()
         {
             // Only active LanguageSettings objects are found; inactive ones refresh in their own
-            // Awake.
+            // OnEnable.
             LanguageSettings[] components = FindObjectsOfType<LanguageSettings>();
             for (int i = 0; i < components.Length; i++)
             {
@@ -128,6 +128,11 @@ namespace Language {
         void Awake()
         {
             m_listComponents = GetComponentsInChildren<IObjectLanguageSettings>();
+            UpdateComponent();
+        }
+
+        void OnEnable()
+        {
             UpdateComponent();
         }
 
