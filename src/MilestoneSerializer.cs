@@ -19,15 +19,15 @@ public static class MilestoneSerializer
             rtn += (char)b;
         }
 
-        return rtn;
+        return rtn.TrimEnd('\0');
     }
 
 
     public static byte[] SerializeToByteArray(string s)
     {
         int maxBytes = 1024;
-        // The buffer is always 1024 bytes with zero padding after the text; deserializing keeps
-        // those zeros as chars.
+        // The buffer is always 1024 bytes with zero padding after the text; deserializing drops
+        // trailing zeros.
         byte[] serializedData = new byte[maxBytes];
 
         for (int i = 0; i < s.Length; i++)
