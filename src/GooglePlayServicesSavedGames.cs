@@ -257,8 +257,7 @@ public class GooglePlayServicesSavedGames : MonoBehaviour
 			Configuration.Instance.SetControlSelectionShowed();
 
 		Configuration.Instance.setByteSave(pSavedGameData.ConfigurationData);
-		// The store is cleared before the saved bytes are applied, then written to local storage.
-		MyStore.Instance.Reset(); 
+		// The store is cleared as the saved bytes are applied, then written to local storage.
 		MyStore.Instance.setByte(pSavedGameData.StoreData);
 		MyStore.Instance.SaveStorage();
 		Configuration.Instance.InitAdsEnabled ();

@@ -576,26 +576,30 @@ public class MyStore : Store
 
     public void setByte(byte[] pByte)
     {
-        // Reset runs first so stock missing from the import ends up at zero.
-        Reset();
         Debug.Log("mystore setByte(): "+pByte);
         StoreInventorySerializer s = GetComponent<StoreInventorySerializer>();
         s.DeserializeFromByteArray(pByte);
+        // Reset runs after parsing so stock missing from the import ends up at zero.
+        Reset();
 
         Debug.Log("setByte store products:");
         foreach (var item in s.products)
         {
             // FindProduct with a string key is the base-class lookup; a key not registered here
-            // returns null and this line throws.
-            FindProduct(item.Key).Deserialize(item.Value);
+            // returns null and is skipped.
             var prod= FindProduct(item.Key);
+            if (prod == null)
+                continue;
+            prod.Deserialize(item.Value);
             Debug.Log(prod.id + " " + prod.stock);
         }
         Debug.Log("currencies");
         foreach (var item in s.currencies)
         {
-            FindCurrency(item.Key).Deserialize(item.Value);
             var curr = FindCurrency(item.Key);
+            if (curr == null)
+                continue;
+            curr.Deserialize(item.Value);
             Debug.Log(curr.id + " " + curr.stock);
         }
 
