@@ -21,7 +21,7 @@ public class RoadDestroyer : MonoBehaviour {
 		if (_game.getPlayerBike() != null && _car == null) {
 			_car = _game.getPlayerBike().GetComponent<CarController>();
 		}
-		else if (_game.getGameMode() != eGameMode.Race) {
+		else if (_car != null && _game.getGameMode() != eGameMode.Race) {
 			// Road pieces stay until the player is 1000 units past them, and are kept while the
 			// bike is in a collided state.
 			if (transform.position.z + 1000 < _game.getPlayerBike().transform.position.z && !_car.Collided) {
