@@ -17,7 +17,12 @@ public class RoadLightController : MonoBehaviour {
 
         // Once the player passes the light, it jumps ahead by the serialized offset. x and y are
         // reset to 0.
-        if (this.transform.position.z < _game.getPlayerBike().transform.position.z)
+        var bike = _game.getPlayerBike();
+        if (bike == null)
+        {
+            return;
+        }
+        if (this.transform.position.z < bike.transform.position.z)
         {
             transform.position = new Vector3(0, 0, this.transform.position.z + _desplazamiento);
         }
