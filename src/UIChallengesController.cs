@@ -281,8 +281,8 @@ public class UIChallengesController : MonoBehaviour
                 bool found = false;
                 for (int i = 0; i < _ChallengesDataList.Count; i++)
                 {
-                    // Status 4 is handled as finished and marks every row scanned as finished, not
-                    // only the opponent's row.
+                    // Status 4 is handled as finished and marks only the rows of the challenge's
+                    // players as finished.
                     if(c.Status != 4)
                     {
                         // Being Player1 means the opponent created the challenge, so this row has
@@ -305,15 +305,20 @@ public class UIChallengesController : MonoBehaviour
                     {
                         Debug.Log("GetActiveChallengesCallback estado == finished");
 
-                         _ChallengesDataList[i].state = eChallegeState.finished;
+                        if (_ChallengesDataList[i].fbid == c.Player1.PlayerIdCollection.FacebookId ||
+                            _ChallengesDataList[i].fbid == c.Player2.PlayerIdCollection.FacebookId)
+                        {
+                            found = true;
+                            _ChallengesDataList[i].state = eChallegeState.finished;
+                        }
                     }
                  
                 }
 
                 // A challenge with no matching row becomes a random-player row. Player1 is the
                 // side that created the challenge, so when the local user is Player1 the row shows
-                // as sent, and otherwise it shows as play.
-                if (!found)
+                // as sent, and otherwise it shows as play. A finished challenge makes no new row.
+                if (!found && c.Status != 4)
                 {
                     ChallengePlayerData c1 = new ChallengePlayerData();
                     c1.isRandomPlayer = true;
