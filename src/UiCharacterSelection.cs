@@ -822,11 +822,11 @@ public class UiCharacterSelection : MonoBehaviour
     }
 
     /// <summary>
-    /// Refreshes as owned, since the daily gift message does not carry a rider.
+    /// Refreshes for the selected rider, since the daily gift message does not carry a rider.
     /// </summary>
     private void OnDailyGift()
     {
         RefreshTextCoins();
-        RefreshButtons(true);
+        RefreshButtons(MyStore.Instance.FindDriver(_selectedCharacterType).stock > 0);
     }
 }
