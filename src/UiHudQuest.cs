@@ -71,9 +71,8 @@ public class UiHudQuest : MonoBehaviour
                 // example, 0.456 becomes 45.
                 int progress = (int)(quest.getProgress()*100);
 
-                _questExpiration = quest.ExpirationTime;
                 // Time left until expiry. This is negative when the quest has already expired.
-                TimeSpan ts = _questExpiration - DateTime.Now;
+                TimeSpan ts = quest.ExpirationTime - DateTime.Now;
 
                 // The null check lets the first active quest win regardless of the starting value
                 // of _questRemaining.
@@ -90,6 +89,7 @@ public class UiHudQuest : MonoBehaviour
                 {
                     _lessTimeBxQuest = quest;
                     _questTime = ts;
+                    _questExpiration = quest.ExpirationTime;
                 }
             }
         }
@@ -118,8 +118,7 @@ public class UiHudQuest : MonoBehaviour
                 // Steps still needed. For example, a target of 10 with 7 done gives 3.
                 int remaining = (int)(quest.Milestone.TargetCount - quest.Milestone.CurrentCount);
 
-                _questExpiration = quest.ExpirationTime;
-                TimeSpan ts = _questExpiration - DateTime.Now;
+                TimeSpan ts = quest.ExpirationTime - DateTime.Now;
 
                 if(_mostAdvancedQuest == null || remaining < _questRemaining)
                 {
@@ -131,6 +130,7 @@ public class UiHudQuest : MonoBehaviour
                 {
                     _lessTimeQuest = quest;
                     _questTime = ts;
+                    _questExpiration = quest.ExpirationTime;
                 }
             }
         }
@@ -174,7 +174,9 @@ public class UiHudQuest : MonoBehaviour
             _endsInText.text = Language.LanguageSettings.GetString("txtEndsIn") + timeString;
 
             //REFRESH COMPLETED
-            string completedString = (_mostAdvancedBxQuest.getProgress() * 100).ToString();
+            string completedString = _mostAdvancedBxQuest != null
+                ? (_mostAdvancedBxQuest.getProgress() * 100).ToString()
+                : (_mostAdvancedQuest.Milestone.CurrentCount * 100f / _mostAdvancedQuest.Milestone.TargetCount).ToString();
 
             _completedText.text = completedString + "% " + Language.LanguageSettings.GetString("txtCompleted");
 
