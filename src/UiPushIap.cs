@@ -80,11 +80,11 @@ public class UiPushIap : MonoBehaviour
 			this._bodyStarterpack.GetComponent<StarterPackLabels>().SetPack(this._packType);
 			switch (this._packType)
 			{
-			case eStoreId.PackCoins1:
-				this._title.text = global::Language.LanguageSettings.GetString("txtPackCoins1");
+			case eStoreId.StarterPack1:
+				this._title.text = global::Language.LanguageSettings.GetString("txtStarter1");
 				break;
-			case eStoreId.PackCoins2:
-				this._title.text = global::Language.LanguageSettings.GetString("txtPackCoins2");
+			case eStoreId.StarterPack2:
+				this._title.text = global::Language.LanguageSettings.GetString("txtStarter2");
 				break;
 			}
 		}
