@@ -30,9 +30,8 @@ namespace VELMENIX.ChallangeMatchmaking
 			
 			JSONNode node = new JSONObject ();
 			node ["challenge_id"] = new JSONString (challenge.ChallangeId);
-			// The format must match the one Deserialize parses; an invariant culture is not given
-			// here, so the separators depend on the current culture.
-			node ["created"] = new JSONString (challenge.CreatedTime.ToString("MM/dd/yyyy HH:mm"));
+			// The format must match the one Deserialize parses, so the invariant culture is given here.
+			node ["created"] = new JSONString (challenge.CreatedTime.ToString("MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture));
 			node ["result"] = new JSONString (challenge.Result);
 			// Status is written as a number, while the sample output shows it quoted; Deserialize
 			// accepts both forms through AsInt.
@@ -44,14 +43,14 @@ namespace VELMENIX.ChallangeMatchmaking
 
             if(challenge.Player1 != null)
             {
-                // Players are embedded as strings, while matches are embedded as objects;
-                // Deserialize hands both to the matching serializer.
-                node ["player1"] = new JSONString ((string)PlayerSerializer.Serialize(challenge.Player1));
+                // Players and matches are embedded as objects; Deserialize hands both to the
+                // matching serializer.
+                node ["player1"] = PlayerSerializer.Serialize(challenge.Player1);
             }
             
             if(challenge.Player2 != null)
             {
-                node ["player2"] = new JSONString ((string)PlayerSerializer.Serialize(challenge.Player2));
+                node ["player2"] = PlayerSerializer.Serialize(challenge.Player2);
             }
             
             if (challenge.Player1Match != null) 

@@ -26,7 +26,7 @@ namespace VELMENIX.ChallangeMatchmaking
             node["match_id"] = new JSONString(match.MatchId);
             // Deserialize parses this exact pattern with the invariant culture, so both sides must
             // change together. Seconds are dropped, so 14:05:37 reads back as 14:05.
-            node["created"] = new JSONString(match.CreationDate.ToString("MM/dd/yyyy HH:mm"));
+            node["created"] = new JSONString(match.CreationDate.ToString("MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture));
             // On read the filter comes back through a double, so bitmasks above 2^53 can lose
             // their low bits.
             node["filter"] = new JSONNumber(match.FilterBitmask.ToString());
@@ -35,7 +35,7 @@ namespace VELMENIX.ChallangeMatchmaking
                 node["raw_data"] = new JSONString(match.RawData);
 
             if(match.Creator != null)
-                node["creator_player"] = new JSONString((string)PlayerSerializer.Serialize(match.Creator));
+                node["creator_player"] = PlayerSerializer.Serialize(match.Creator);
 
             return node;
         }
