@@ -85,9 +85,8 @@ namespace VELMENIX.Social {
                             velmenixError.Code = -1;
                             velmenixError.Message = www.error;
                         }
-                        // On failure this passes the session that was already held, which may be
-                        // null or a session from an earlier sign-in, together with the error.
-                        callback(session, velmenixError);
+                        // On failure this passes a null session together with the error.
+                        callback(velmenixError == null ? session : null, velmenixError);
                     }
                 )
             );
