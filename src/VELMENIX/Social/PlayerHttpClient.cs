@@ -122,7 +122,7 @@ namespace VELMENIX.Social
             request = Security.FillRequestWithTimestamp(request, session);
             request = Security.FillRequestWithICC(request);
 
-            StartCoroutine(request.Get(OnGetOrCreatePlayerRequestFinished));
+            StartCoroutine(request.Get((WWW www) => { m_getOrCreatePlayerCallback = callback; OnGetOrCreatePlayerRequestFinished(www); }));
         }
 
         public void GetOrCreatePlayer(PlayerPlatformIdCollection ids, Action<Player, VELMENIXError> callback)
@@ -153,7 +153,7 @@ namespace VELMENIX.Social
             request = Security.FillRequestWithTimestamp(request, session);
             request = Security.FillRequestWithICC(request);
 
-            StartCoroutine(request.Get(OnGetOrCreatePlayerRequestFinished));
+            StartCoroutine(request.Get((WWW www) => { m_getOrCreatePlayerCallback = callback; OnGetOrCreatePlayerRequestFinished(www); }));
         }
 
         private void OnGetOrCreatePlayerRequestFinished(WWW www)
