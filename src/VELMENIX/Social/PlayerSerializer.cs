@@ -81,6 +81,11 @@ namespace VELMENIX.Social
             {
                 player.PlayerIdCollection = Deserialize(ids_node, new PlayerPlatformIdCollection());
             }
+            JSONNode friends_node = root["friends"];
+            if (null != friends_node)
+            {
+                player.Friends = Deserialize(friends_node, new FriendList());
+            }
 
             return player;
         }
