@@ -19,7 +19,7 @@ namespace VELMENIX.Social
             root["key"] = session.Key;
             if (includeToken)
                 root["token"] = session.Token;
-            root["created"] = session.CreationDate.ToString("MM/dd/yyyy HH:mm:ss");
+            root["created"] = session.CreationDate.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             root["duration"] = session.Duration.ToString();
             root["player"] = PlayerSerializer.Serialize(session.Player);
 
