@@ -144,7 +144,7 @@ public class FacebookManager<T> : MonoBehaviour where T : AUserData, new()
     {
         if (_initialized)
         {
-            FB.API("me/apprequests?message=" + pMessage + "&to=" + pUserId, HttpMethod.POST, delegate (IGraphResult response)
+            FB.API("me/apprequests?message=" + Uri.EscapeDataString(pMessage) + "&to=" + pUserId, HttpMethod.POST, delegate (IGraphResult response)
             {
                 Debug.Log("response.Error = -" + response.Error + "-");
                 Debug.LogFormat("*** Player Invite {0} ***", response.RawResult);

@@ -56,7 +56,7 @@ namespace VELMENIX.Util
                 var args = new List<string>();
                 foreach (KeyValuePair<string, string> pair in Parameters)
                 {
-                    args.Add(string.Format("{0}={1}", pair.Key, pair.Value));
+                    args.Add(string.Format("{0}={1}", Uri.EscapeDataString(pair.Key), Uri.EscapeDataString(pair.Value)));
                 }
 
                 temp_url = string.Format("{0}?{1}", url, string.Join("&", args.ToArray()));
