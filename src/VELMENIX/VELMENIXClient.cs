@@ -60,7 +60,9 @@ namespace VELMENIX {
             // Every client gets the same session instance, so a token generated later by the auth
             // client is visible to all of them.
             this.challenges.session = session;
-            this.notifications.session = session;
+            if(this.notifications != null) {
+                this.notifications.session = session;
+            }
             this.matches.session = session;
             this.authentication.session = session;
             this.players.session = session;
