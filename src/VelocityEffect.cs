@@ -19,7 +19,10 @@ public class VelocityEffect : MonoBehaviour
 	void Start()
 	{
 		_bikecontroller = Game.Instance.getPlayerBikeController();
-		_camera = Camera.main.GetComponent<CameraController>();
+		if (Camera.main != null)
+		{
+			_camera = Camera.main.GetComponent<CameraController>();
+		}
 		
 	}
 	
@@ -28,7 +31,7 @@ public class VelocityEffect : MonoBehaviour
 	{
 		// Both references are looked up again each frame, since the camera or the player's bike
 		// may not exist when Start runs.
-		if (_camera == null)
+		if (_camera == null && Camera.main != null)
 		{
 			_camera = Camera.main.GetComponent<CameraController>();
 		}
