@@ -353,8 +353,9 @@ public class WeatherController : MonoBehaviour {
         RenderSettings.fogStartDistance = 20;
         RenderSettings.fogEndDistance = _RainFogValue;
 		
-		// _City is not reset here, so snow textures on it stay after switching from snow to rain.
+		// _City is reset here too, so snow textures on it do not stay after switching from snow to rain.
 		_Transparencies.mainTexture=_TrsNormal;
+		_City.mainTexture=_CityNormal;
 		_Woods.mainTexture=_WoodsNormal;
 		_Road.mainTexture=_RoadNormal;
 		_RoadUrban.mainTexture=_RoadUrbanNormal;
@@ -412,6 +413,7 @@ public class WeatherController : MonoBehaviour {
 		_Woods.mainTexture=_WoodsNormal;
 		_Road.mainTexture=_RoadNormal;
 		_RoadUrban.mainTexture=_RoadUrbanNormal;
+		_City.mainTexture=_CityNormal;
 
 		// No particles remain to thin while the sky is clear.
 		particleS=null;
@@ -440,6 +442,7 @@ public class WeatherController : MonoBehaviour {
 		_Woods.mainTexture=_WoodsNormal;
 		_Road.mainTexture=_RoadNormal;
 		_RoadUrban.mainTexture=_RoadUrbanNormal;
+		_City.mainTexture=_CityNormal;
 
 		particleS=_Tstorm.GetComponentsInChildren<ParticleSystem>();
 
@@ -473,6 +476,7 @@ public class WeatherController : MonoBehaviour {
 		_Woods.mainTexture=_WoodsNormal;
 		_Road.mainTexture=_RoadNormal;
 		_RoadUrban.mainTexture=_RoadUrbanNormal;
+		_City.mainTexture=_CityNormal;
 
 		particleS=_Fog.GetComponentsInChildren<ParticleSystem>();
 
