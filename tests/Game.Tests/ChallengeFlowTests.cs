@@ -206,6 +206,25 @@ public class ChallengeFlowTests : IDisposable
     }
 
     [Fact]
+    public void ReceivedChallengeWhoseDownloadTimedOutLoadsTheRaceWhenPlayedAgain()
+    {
+        Boot();
+        Rider(Me);
+        Player friend = Rider("fb-F");
+        Challenges(Me, 100f);
+        Configuration.Instance.AddDynamicLinkId(friend.PlayerId);
+        var row = Row(ChallengeScreen(out _).Single(r => r.fbid == "fb-F"));
+        string key = GameHost.Server.IccKey;
+        GameHost.Server.IccKey = "another";                         // the ghost's download is refused: no answer, the time-out's popup
+        row.PlayOnClick();
+        Assert.True(Until(() => GameObject.Find("UiGenericPopUp") != null));
+        GameHost.Send("UiGenericPopUp OnPressOk");
+        GameHost.Server.IccKey = key;                               // answered again
+        row.PlayOnClick();
+        RaceStarted();
+    }
+
+    [Fact]
     public void SurrenderedChallengeIsReportedAsAbandonedAndLost()
     {
         Boot();

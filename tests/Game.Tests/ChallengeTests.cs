@@ -82,6 +82,17 @@ public class ChallengeTests : IDisposable
     }
 
     [Fact]
+    public void TwoPlayerLookupsUnderWayTogetherEachGetTheirOwnPlayer()
+    {
+        SignIn("fb-B");
+        SignIn("fb-A");
+        var got = new Dictionary<string, Player>();
+        foreach (string id in new[] { "fb-A", "fb-B" }) Web.GetPlayerByFacebookId(id, p => got[id] = p);   // the second asked before the first answers
+        Assert.True(Steps.Until(() => got.Count == 2));
+        Assert.Equal(new[] { "fb-A", "fb-B" }, new[] { got["fb-A"].PlayerIdCollection.FacebookId, got["fb-B"].PlayerIdCollection.FacebookId });
+    }
+
+    [Fact]
     public void ChallengeWithAGhostIsActiveForTheReceiver()
     {
         var serializer = new GameObject("ghosts").AddComponent<GhostBikeSerializer_JSon>();
@@ -109,10 +120,9 @@ public class ChallengeTests : IDisposable
         Assert.Empty(Call<List<Challenge>>(cb => Web.GetActiveChallanges(cb)));
     }
 
-    [Fact]
-    public void WonChallengeIsClaimedOnceFromTheHistory()
+    /// <summary>The signed-in Facebook player challenged fb-B, who rode slower; the challenges screen shows it won, to claim.</summary>
+    UIChallengesController WonChallengeOnTheScreen()
     {
-        // the signed-in Facebook player challenged fb-B, who rode slower
         Assert.True(GameHost.Boot());
         Call<Facebook.Unity.ILoginResult>(cb => FacebookManagerRTTM.Instance.Login(cb));
         string me = FacebookManagerRTTM.Instance.userLocalId;
@@ -126,18 +136,37 @@ public class ChallengeTests : IDisposable
         c.CustomData = new ChallengeCustomDataSerializer().Serialize(times);
         Assert.True(Call<bool>(cb => Web.FinishChallange(c, false, cb)));
 
-        // the challenges screen loads it as claimable; the claim pays once and is acknowledged on the server
+        // the challenges screen loads it as claimable
         var screen = GuiManager.Instance.AddGui("UiChallenge").GetComponent<UIChallengesController>();
         Assert.True(Steps.Until(() => GameObject.Find("_historialItem(Clone)") != null));   // the screen's history row
         ChallengeHistorialData won = Assert.Single(screen.GetFinishedChallengesUIData());
         Assert.True(won.claim);
+        return screen;
+    }
 
+    [Fact]
+    public void WonChallengeIsClaimedOnceFromTheHistory()
+    {
+        var screen = WonChallengeOnTheScreen();   // the claim pays once and is acknowledged on the server
         var row = GameObject.Find("_historialItem(Clone)").GetComponent<ButtonChallengeHistorial>();
         float coins = MyStore.Instance.FindCurrency(eCurrency.coin1).stock;
         row.ClaimOnClick();
         Assert.True(Host.RunUntil(() => { Thread.Sleep(1); return MyStore.Instance.FindCurrency(eCurrency.coin1).stock > coins; }, 10000));
         Assert.True(Assert.Single(Call<List<Challenge>>(cb => Web.GetFinishedChallanges(cb))).Player1AcknowledgedResult);
         Assert.Equal(0, screen.GetFinishedChallengesToClaim());
+    }
+
+    [Fact]
+    public void WonChallengeWhoseAcknowledgementFailsPaysNothingAndOffersTheClaimAgain()
+    {
+        WonChallengeOnTheScreen();
+        var row = GameObject.Find("_historialItem(Clone)").transform;
+        float coins = Coins;
+        GameHost.Server.IccKey = "another";   // the server refuses the signed acknowledgement; the unsigned service check still passes
+        row.GetComponent<ButtonChallengeHistorial>().ClaimOnClick();
+        Steps.Until(() => row.Find("_buttonClaim").gameObject.activeSelf || Coins != coins);
+        Assert.Equal(coins, Coins);
+        Assert.True(row.Find("_buttonClaim").gameObject.activeSelf);
     }
 
     [Fact]

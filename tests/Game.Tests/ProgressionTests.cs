@@ -1,6 +1,7 @@
 // Progression and garage jobs (jobs.md 12, 14, 15, 18, 25, 28, 39): the first-run demo race and menu tutorial, the first
 // play mode, the garage turntable, an IAP bike, the custom pack, the map's options and the cloud save.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Firebase.Analytics;
@@ -313,6 +314,29 @@ public class ProgressionTests
         Tap("UiGenericPopUp OnPressYes");
         Assert.Equal("UiGenericPopUp UiGameOptions", GameHost.OpenScreens());                  // the error pop-up; nothing restored
         Assert.Equal(1f, MyStore.Instance.FindCar(eBike.YamahaR1).stock);
+    }
+
+    [Fact]
+    public void CloudSaveOfALaterVersionLoadsTheItemsThisOneKnowsAndKeepsThemLocally()
+    {
+        string save = NewSave();
+        Menu(save);
+        MyStore.Instance.GiveCoins(7000, eCurrency.coin1);
+        MyStore.Instance.GiveCar(eBike.KTMDakar);
+        MyStore.Instance.GetComponent<AlbeTix.Store.StoreInventorySerializer>().SetProduct("M999", new Dictionary<string, string> { { "Stock", "1" } });   // a bike of a later version
+        Tap("UiPlay goConfiguration");
+        Tap("UiGameOptions SaveGame");
+        Tap("UiGenericPopUp OnPressYes");
+        Tap("UiGenericPopUp OnPressOk");
+
+        MyStore.Instance.GiveCoins(-5000, eCurrency.coin1);
+        MyStore.Instance.GiveCar(eBike.YamahaR1);
+        Tap("UiGameOptions OpenSavedGame");
+        Tap("UiGenericPopUp OnPressYes");
+        Assert.Equal((7000f, 1f, 0f), (Coins, MyStore.Instance.FindCar(eBike.KTMDakar).stock, MyStore.Instance.FindCar(eBike.YamahaR1).stock));
+        GameHost.Quit();
+        Menu(save);                                                                             // the local save holds the import
+        Assert.Equal((7000f, 1f, 0f), (Coins, MyStore.Instance.FindCar(eBike.KTMDakar).stock, MyStore.Instance.FindCar(eBike.YamahaR1).stock));
     }
 
     [Fact]

@@ -114,6 +114,26 @@ public class RaceTests
     }
 
     [Fact]
+    public void QuickMatchWithMoreOpponentsThanGhostFilesOfASeedGetsThemAll()
+    {
+        eBikeCategory cat = eBikeCategory.initial;
+        var game = Race(eGameMode.Race, eRaceMode.Quickmatch, () =>
+        {
+            com.bridadex.IxviRo.Properties["quickmatch_opponents"] = "4";   // remote config; 3 files a category and seed are shipped
+            var ghosts = Main.Instance.GhostBikeManager;
+            cat = PrefabsList.Instance.getBike(Configuration.Instance.Bike.GetBike()).GetComponent<CarController>().BikeCategory;
+            for (int i = 0; i < 4; i++) ghosts.TestUpdateTimes(60f, cat);   // the player's last races
+            ghosts.SetNoChallenge();
+            Configuration.Instance.GameMode.SetQuickmatchLevel(cat);
+            ghosts.GetGhostBikes(Configuration.Instance.GameMode.GetQuickmatchOpponentNumber(), cat);
+        });
+
+        var opponents = game.getOpponentBikeController().Select(b => b.GetComponent<GhostBikeController>().GetGhostBike()).ToList();
+        Assert.Equal(4, opponents.Count);
+        Assert.All(opponents, g => Assert.Equal(cat, g.Category));
+    }
+
+    [Fact]
     public void RaceTrafficRepeatsWithTheTrafficSeed()
     {
         string Traffic(int seed)

@@ -203,6 +203,20 @@ public class SocialTests : IDisposable
     }
 
     [Fact]
+    public void DistanceReportedInTwoPartsCountsItsWholeKilometresOnceOnTheLeaderboard()
+    {
+        var game = Race(eGameMode.Race);
+        GameMessenger.Broadcast(GameMessageType.distancemts, 1900);
+        Host.RunSeconds(5.5f);                                            // the periodic report: 1 km, 900 m wait
+        GameMessenger.Broadcast(GameMessageType.distancemts, 200);
+        Host.RunSeconds(5.5f);                                            // 1100 m and the few ridden: 1 km more
+        Drive(game, 55 + 3000 + 1);                                       // past the finish line: the race's end reports the board
+        RunToGameOver();
+        Assert.Equal(2, PlayGamesPlatform.Achievements["<achievement-id-01>"].CurrentSteps);
+        Assert.Equal(2L, PlayGamesPlatform.Scores[AchievementsManager.LeaderboardId]);
+    }
+
+    [Fact]
     public void LeaderboardScreenListsTheBoardAndAFailedSignInLeadsBackToTheMenu()
     {
         Menu();

@@ -131,6 +131,18 @@ public class StoreTests
     }
 
     [Fact]
+    public void DailyGiftWhileAnUnownedRiderIsShownLeavesHimForSale()
+    {
+        Menu();
+        var screen = Screen<UiCharacterSelection>("UiCharacterSelection").transform;
+        Tap("UiCharacterSelection instantiateCharacter DriverMale2");
+        PlayerPrefs.SetString("DailyGiftNextTime", Configuration.Instance.Time.Serialize(DateTime.Now.AddDays(-1)));
+        DailyGiftManager.Instance.ShowDailyGift();
+        Assert.True(Until(() => PlayerPrefs.GetInt("DailyGiftIndex", 0) == 1));
+        Assert.Equal((false, false, true), (screen.Find("_btnPlay").gameObject.activeSelf, screen.Find("_btnMoto").gameObject.activeSelf, screen.Find("_btnBuy").gameObject.activeSelf));
+    }
+
+    [Fact]
     public void FreeBikeTokenUnlocksTheBikeWithoutCoins()
     {
         var store = Menu();
