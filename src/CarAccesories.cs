@@ -186,7 +186,7 @@ public class CarAccesories : MonoBehaviour {
 		List<Material> originalSkinnedMaterials = new List<Material> ();
 		List<Material> newSkinnedMaterials = new List<Material> ();
 
-		List<Material> matrr = new List<Material> ();
+		List<Material> curvedMaterials = new List<Material> ();
 		for(int i = _meshes.Length-1; i >= 0; i--)
 		{
 			bool newIMat = true;
@@ -209,7 +209,7 @@ public class CarAccesories : MonoBehaviour {
 				_meshes[i].material = tmp;
 			}
 
-			matrr.Add(_meshes[i].material);
+			curvedMaterials.Add(_meshes[i].material);
 
 		}
 		for(int i = _skinnedMeshes.Length-1; i >= 0; i--)
@@ -231,13 +231,13 @@ public class CarAccesories : MonoBehaviour {
 				newSkinnedMaterials.Add (tmp);
 				_skinnedMeshes[i].material = tmp;
 			}
-			matrr.Add(_skinnedMeshes[i].material);
+			curvedMaterials.Add(_skinnedMeshes[i].material);
 		}
 
 		CurveMaterial cm = GetComponent<CurveMaterial> ();
 		if (cm != null) {
 			// The curve effect gets every copied material, including duplicates.
-			cm.SetMaterials (matrr.ToArray());
+			cm.SetMaterials (curvedMaterials.ToArray());
 		}
 	}
 

@@ -25,13 +25,13 @@ public class SavedGamesFiles : MonoBehaviour
 	#region PUBLIC METHODS
 	public void OpenGameData( openSavedGameDelegate pOpenSavedGameDelegate) 
 	{
-		string encripted = null;
+		string metadata = null;
 		
 		try
 		{
-			// Metadata file holds "playtime#description"; any read failure leaves encripted null,
+			// Metadata file holds "playtime#description"; any read failure leaves metadata null,
 			// which is reported as no saved game.
-			encripted = System.IO.File.ReadAllText(Application.dataPath + "/SavedGames/carDrivingEncData.txt");
+			metadata = System.IO.File.ReadAllText(Application.dataPath + "/SavedGames/carDrivingEncData.txt");
 			Debug.Log("Data file loaded");
 		}
 		catch
@@ -40,7 +40,7 @@ public class SavedGamesFiles : MonoBehaviour
 		}
 		
 		_openSavedGameDelegate = pOpenSavedGameDelegate;
-		StartCoroutine(WaitOpen(encripted));
+		StartCoroutine(WaitOpen(metadata));
 		
 	}
 	

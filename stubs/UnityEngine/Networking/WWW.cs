@@ -82,10 +82,10 @@ namespace UnityEngine
 				if (_texture != null) return _texture;
 				byte[] b = _bytes;
 				bool png = b.Length >= 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G';
-				return _texture = png ? new Texture2D(Be(b, 16), Be(b, 20)) : new Texture2D(8, 8);
+				return _texture = png ? new Texture2D(ReadBigEndianInt32(b, 16), ReadBigEndianInt32(b, 20)) : new Texture2D(8, 8);
 			}
 		}
-		static int Be(byte[] b, int i) { return b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3]; }
+		static int ReadBigEndianInt32(byte[] b, int i) { return b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3]; }
 
 		public void Dispose() { if (!_done && _request != null) _request.Abort(); }
 	}
