@@ -123,7 +123,7 @@ public class AchievementsManager : MonoBehaviour
     private void ReportLeaderboards() {
 
         // Whole kilometres only: 2750 m reports 2 and keeps 750 m for the next race.
-        long puntuacion_metros = (long)((float)_totaldistancemts * 0.001f);
+        long puntuacion_metros = (long)(_totaldistancemts * 0.001f);
 
         GooglePlayServicesHandler.Instance.Achievements.ReportScore(puntuacion_metros, LeaderboardId);
 
@@ -137,7 +137,7 @@ public class AchievementsManager : MonoBehaviour
         // distance achievement and leaves 300 m pending.
         if (_distancemts > 1000)
         {
-            int kilometros = (int)((float)_distancemts * 0.001f);
+            int kilometros = (int)(_distancemts * 0.001f);
             GooglePlayServicesHandler.Instance.Achievements.IncrementAchievement("<achievement-id-01>", kilometros);
             GooglePlayServicesHandler.Instance.Achievements.IncrementAchievement("<achievement-id-02>", kilometros);
             GooglePlayServicesHandler.Instance.Achievements.IncrementAchievement("<achievement-id-03>", kilometros);

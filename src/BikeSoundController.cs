@@ -185,7 +185,7 @@ public class BikeSoundController : MonoBehaviour {
             newAudio.GetComponent<AudioSource>().Play();
         }
 
-        return newAudio.GetComponent<AudioSource>() as AudioSource;
+        return newAudio.GetComponent<AudioSource>();
     }
 
     public void playHornSound()

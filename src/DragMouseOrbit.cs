@@ -84,7 +84,7 @@ public class DragMouseOrbit : MonoBehaviour
 				if (Input.GetTouch(0).phase == TouchPhase.Moved) 
 				{
 					if (Input.GetTouch(1).phase == TouchPhase.Moved) {					//se mueven los dedos en un movimiento de zoon
-						Vector3 inicio = Input.GetTouch (0).position-(Vector2)Input.GetTouch (1).position;				//Separacion actual entre los dedos
+						Vector3 inicio = Input.GetTouch (0).position-Input.GetTouch (1).position;				//Separacion actual entre los dedos
 						Vector3 fin = (Input.GetTouch (0).position - Input.GetTouch (0).deltaPosition) - (Input.GetTouch (1).position - Input.GetTouch (1).deltaPosition);									//Separacion pasada entre los dedos
 						if(inicio.magnitude>fin.magnitude) {
 							// The zoom step is fixedDeltaTime times 5 each frame, not scaled by

@@ -333,7 +333,7 @@ public class Game : MonoBehaviour
 
             //3.Set race together Checkpoint
 			if(_StoryMode)
-                _distanciaCheckpoint = (int)Main.Instance.StoryMode.GetStoryLevel().Distance;
+                _distanciaCheckpoint = Main.Instance.StoryMode.GetStoryLevel().Distance;
             else
                 _distanciaCheckpoint = _RaceDistance;
             Checkpoint.Init(_distanciaCheckpoint,_playerBikeController, _OpponentBikeControllers);
@@ -361,7 +361,7 @@ public class Game : MonoBehaviour
 			_bikeRaceInfoController.Init(Checkpoint.Position);
 
 			if(_StoryMode)
-                _distanciaCheckpoint = (int)Main.Instance.StoryMode.GetStoryLevel().Distance;
+                _distanciaCheckpoint = Main.Instance.StoryMode.GetStoryLevel().Distance;
             else
                 _distanciaCheckpoint = _CheckpointDistance;
             // No opponents are passed outside race mode.

@@ -25,7 +25,7 @@ public class RoadLightProbeFix : MonoBehaviour
 		{
 			Debug.Log("Found hit!");
 			// Colliders on that layer without a LightProbeFix are skipped.
-			LightProbeFix checkProbeFix = obj.GetComponent<LightProbeFix>() as LightProbeFix;
+			LightProbeFix checkProbeFix = obj.GetComponent<LightProbeFix>();
 			if(checkProbeFix != null)
 			{
 				checkProbeFix.shadowOffset = shadowOffset;

@@ -364,36 +364,36 @@ public class ScoresManager : MonoBehaviour
 			switch(pLocalUserCategoryy)
 			{
 			case eBikeCategory.initial:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze);
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze);
 				break;
 			case eBikeCategory.bronze:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze);
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze);
 				break;
 			case eBikeCategory.silver:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze) * 0.75f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze) * 0.75f;
 				break;
 			case eBikeCategory.gold:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze) * 0.50f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze) * 0.50f;
 				break;
 			}
 			// Initial-category opponents pay half the bronze table, e.g. 800 coins becomes 400 for
 			// a bronze bike.
-			coins = coins * (float)0.50f;
+			coins = coins * 0.50f;
 			break;
 		case eBikeCategory.bronze:
 			switch(pLocalUserCategoryy)
 			{
 			case eBikeCategory.initial:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze);
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze);
 				break;
 			case eBikeCategory.bronze:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze);
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze);
 				break;
 			case eBikeCategory.silver:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze) * 0.75f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze) * 0.75f;
 				break;
 			case eBikeCategory.gold:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze) * 0.50f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_bronze",_baseScoreWinBronze) * 0.50f;
 				break;
 			}
 			break;
@@ -401,16 +401,16 @@ public class ScoresManager : MonoBehaviour
 			switch(pLocalUserCategoryy)
 			{
 			case eBikeCategory.initial:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_silver",_baseScoreWinSilver) * 1.50f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_silver",_baseScoreWinSilver) * 1.50f;
 				break;
 			case eBikeCategory.bronze:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_silver",_baseScoreWinSilver) * 1.50f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_silver",_baseScoreWinSilver) * 1.50f;
 				break;
 			case eBikeCategory.silver:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_silver",_baseScoreWinSilver) * 1f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_silver",_baseScoreWinSilver) * 1f;
 				break;
 			case eBikeCategory.gold:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_silver",_baseScoreWinSilver) * 0.75f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_silver",_baseScoreWinSilver) * 0.75f;
 				break;
 			}
 			break;
@@ -418,16 +418,16 @@ public class ScoresManager : MonoBehaviour
 			switch(pLocalUserCategoryy)
 			{
 			case eBikeCategory.initial:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_gold",_baseScoreWinGold) * 2f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_gold",_baseScoreWinGold) * 2f;
 				break;
 			case eBikeCategory.bronze:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_gold",_baseScoreWinGold) * 2f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_gold",_baseScoreWinGold) * 2f;
 				break;
 			case eBikeCategory.silver:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_gold",_baseScoreWinGold) * 1.5f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_gold",_baseScoreWinGold) * 1.5f;
 				break;
 			case eBikeCategory.gold:
-				coins = (float)BxWrapper.Instance.GetIntProperty("coins_win_gold",_baseScoreWinGold) * 1f;
+				coins = BxWrapper.Instance.GetIntProperty("coins_win_gold",_baseScoreWinGold) * 1f;
 				break;
 			}
 			break;

@@ -65,7 +65,7 @@ namespace UnityEngine.UI.Extensions
             // active quest.
             showQuestCount();
             StartCoroutine(iSetColorGPGConected());
-            _animator = GetComponent<Animator>() as Animator;
+            _animator = GetComponent<Animator>();
             if (PushiapManager.Instance.GetShouldPushCustomPack())
             {
                 PushiapManager.Instance.ShowCustomPack();
@@ -428,7 +428,7 @@ namespace UnityEngine.UI.Extensions
                 JPAnalyticsController.Instance.ButtonPress("Play");
                 UISoundController.Instance.playButtonSound();
 
-                global::GarageBackground _garageCamera = UnityEngine.Object.FindObjectOfType<global::GarageBackground>() as global::GarageBackground;
+                global::GarageBackground _garageCamera = UnityEngine.Object.FindObjectOfType<global::GarageBackground>();
                 if (_garageCamera)
                 {
                     _garageCamera.moveRight();
