@@ -59,10 +59,7 @@ public class BxWrapper : IBXListener, IUiListener
 
     public bool IsRewardedAdAvailableToShow()
     {
-        bool value;
-
-        value = IxviRo.GetInstance().IsRewardedAdAvailableToShow();
-        return value;
+        return IxviRo.GetInstance().IsRewardedAdAvailableToShow();
     }
 
     public bool ShouldShowInterstitial()
@@ -160,14 +157,12 @@ public class BxWrapper : IBXListener, IUiListener
 
     public int GetIntProperty(string propertyName, int defaultValue)
     {
-        int numInt = IxviRo.GetInstance().GetIntProperty(propertyName, defaultValue);
-        return numInt;
+        return IxviRo.GetInstance().GetIntProperty(propertyName, defaultValue);
     }
 
     public string GetStringProperty(string propertyName, string defaultValue)
     {
-        string text = IxviRo.GetInstance().GetStringProperty(propertyName, defaultValue);
-        return text;
+        return IxviRo.GetInstance().GetStringProperty(propertyName, defaultValue);
     }
 
     public string GetCountry()

@@ -318,8 +318,7 @@ public class CameraController : MonoBehaviour
         modifiedYpos -= _modifiedBikeYPosition;
         modifiedZpos += _modifiedBikeZPosition;
 
-        Vector2 result = new Vector2(modifiedYpos, modifiedZpos);
-        return result;
+        return new Vector2(modifiedYpos, modifiedZpos);
     }
 
     

@@ -74,8 +74,7 @@ public class Engine : Upgradeable
 		float n = velMS / _wheelRatio;
 		// conversion from 1/s to 1/min
 		n *= 60.0f;
-		float rpm = n * gearRatios[gearIndex];
-		return rpm;
+		return n * gearRatios[gearIndex];
 	}
 
 	/// <summary>

@@ -138,8 +138,7 @@ public class CarRaceIA : MonoBehaviour
     {
         // Forward casts always use height 0.5, whatever the car's height.
         pos.y = 0.5f;
-        sObstacle o = RaycastCar(pos, dir, dist);
-        return o;
+        return RaycastCar(pos, dir, dist);
     }
 	
     /// <summary>

@@ -128,8 +128,7 @@ public class Configuration {
     
 	public eDriver getDriverType()
 	{
-		eDriver driverType=(eDriver)PlayerPrefs.GetInt("PlayerConductor",(int)eDriver.DriverMale1);
-		return driverType;
+		return (eDriver)PlayerPrefs.GetInt("PlayerConductor",(int)eDriver.DriverMale1);
 	}
 
 	public string GetCountry()

@@ -179,8 +179,7 @@ public class DailyGiftManager : MonoBehaviour
 	
 	private eDailyGift GetGift()
 	{
-		eDailyGift ret = (eDailyGift)PlayerPrefs.GetInt("DailyGiftIndex", 0);
-		return ret;
+		return (eDailyGift)PlayerPrefs.GetInt("DailyGiftIndex", 0);
 	}
 	
 	public int GetGiftCoins(eDailyGift gift)
@@ -323,8 +322,7 @@ public class DailyGiftManager : MonoBehaviour
 	
 	private bool GetIsDriverGift()
 	{
-		bool driver = PlayerPrefs.GetInt("daily_gift_driver",0)==1;
-		return driver;
+		return PlayerPrefs.GetInt("daily_gift_driver",0)==1;
 	}
 	
 	/// <summary>

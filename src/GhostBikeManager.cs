@@ -59,8 +59,7 @@ public class GhostBikeManager : MonoBehaviour {
 	#region OPPONENTS GHOSTBIKE
 	int GetRandomGhostFileTrafficSeed()
 	{
-		int gseed = Random.Range(0, 10);
-		return gseed;
+		return Random.Range(0, 10);
 
 	}
 

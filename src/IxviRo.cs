@@ -164,10 +164,7 @@ public class IxviRo : MonoBehaviour
 
     public bool IsBannerShowing()
     {
-        bool res = false;
-
-        res = ixviRo.CallStatic<bool>("IsBannerShowing");
-        return res;
+        return ixviRo.CallStatic<bool>("IsBannerShowing");
     }
 
 
@@ -263,10 +260,7 @@ public class IxviRo : MonoBehaviour
 
     public bool IsGetCoinsAvailable()
     {
-        bool res = false;
-
-        res = ixviRo.CallStatic<bool>("IsGetCoinsAvailable");
-        return res;
+        return ixviRo.CallStatic<bool>("IsGetCoinsAvailable");
     }
 
     public void GetCoinsPressed(Action<bool> callback)
@@ -294,10 +288,7 @@ public class IxviRo : MonoBehaviour
 
     public bool IsRewardedAdAvailableToShow()
     {
-        bool res = false;
-
-        res = ixviRo.CallStatic<bool>("IsRewardedAdAvailableToShow");
-        return res;
+        return ixviRo.CallStatic<bool>("IsRewardedAdAvailableToShow");
     }
 
     public void ShowRewardedAd(string action)
@@ -307,10 +298,7 @@ public class IxviRo : MonoBehaviour
 
     public bool IsAdRewardAvailable()
     {
-        bool res = false;
-
-        res = ixviRo.CallStatic<bool>("IsAdRewardAvailable");
-        return res;
+        return ixviRo.CallStatic<bool>("IsAdRewardAvailable");
     }
 
     public int GetAdReward()
@@ -370,10 +358,7 @@ public class IxviRo : MonoBehaviour
 
     public bool ShowRate()
     {
-        bool res = false;
-
-        res = true;
-        return res;
+        return true;
     }
 
     public void SendFeedback()
@@ -403,9 +388,7 @@ public class IxviRo : MonoBehaviour
 
     public bool IsGPGAuthenticated()
     {
-        bool res = false;
-
-        return res;
+        return false;
     }
 
 
@@ -460,9 +443,7 @@ public class IxviRo : MonoBehaviour
 
     public bool IsDailyRewardAvailable()
     {
-        bool res = false;
-        res = ixviRo.CallStatic<bool>("IsDailyRewardAvailable");
-        return res;
+        return ixviRo.CallStatic<bool>("IsDailyRewardAvailable");
     }
 
     public string GetDailyRewardId()

@@ -61,8 +61,7 @@ public class MessagingManager : MonoBehaviour
 		AndroidJavaClass lUnityPlayers = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject lActivity = lUnityPlayers.GetStatic<AndroidJavaObject>("currentActivity");
 		AndroidJavaObject intent = lActivity.Call<AndroidJavaObject>("getIntent");
-		string notification = intent.Call<string>("getStringExtra",key);
-		return notification;
+		return intent.Call<string>("getStringExtra",key);
 	#endif
 	}	
 

@@ -359,8 +359,7 @@ public class PushiapManager
 
     public int GetRevivePackLives()
     {
-        int lives = BxWrapper.Instance.GetIntProperty("RevivesLivesPack", 150);
-        return lives;
+        return BxWrapper.Instance.GetIntProperty("RevivesLivesPack", 150);
     }
 
     /// <summary>

@@ -19,8 +19,7 @@ public class TimeConfiguration {
     /// Measures from InitGameTime, which InitGame sets when the game starts.
     /// </summary>
     public TimeSpan PlayedTime() {
-        TimeSpan totalTime = DateTime.Now - this.InitGameTime;
-        return totalTime;
+        return DateTime.Now - this.InitGameTime;
     }
 
     /// <summary>
@@ -28,8 +27,7 @@ public class TimeConfiguration {
     /// </summary>
     public DateTime getGPSLastSaveTime() {
         string pPreference = PlayerPrefs.GetString("LastGPSSave", string.Empty);
-        DateTime date = Parse(pPreference);
-        return date;
+        return Parse(pPreference);
     }
     public void setGPSLastSaveTime(DateTime date) {
         string pString = Serialize(date);
@@ -38,8 +36,7 @@ public class TimeConfiguration {
 
     public TimeSpan getTotalPlayedTime() {
         string sTime= PlayerPrefs.GetString("GPSPlayedTime", new TimeSpan(0, 0, 0).ToString());
-        TimeSpan time = TimeSpan.Parse(sTime);
-        return time;
+        return TimeSpan.Parse(sTime);
     }
     /// <summary>
     /// Adds the time since the last mark to the stored total, then moves the mark to now so the

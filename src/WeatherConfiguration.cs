@@ -146,7 +146,6 @@ public class WeatherConfiguration
 	
 	private bool calcRandomNight()
 	{
-		bool l_NightMode = (Random.Range(0, 2) == 1); 
-		return l_NightMode;
+		return (Random.Range(0, 2) == 1); 
 	}
 }

@@ -32,8 +32,7 @@ namespace VELMENIX.Util
 
         internal static long GenerateRequestTimestamp(DateTime time)
         {
-            long timestamp = (time.Ticks - 635872032000000000L) / 10000L;
-            return timestamp;
+            return (time.Ticks - 635872032000000000L) / 10000L;
         }
 
         internal static string GenerateRequestICCHash(HttpRequest builder)
