@@ -415,7 +415,7 @@ public class CarController : MonoBehaviour{
 					inputer.SetAxis (-1, 0);
 				}
 
-				Speedometer.SetSpeed (transform.position, Rigidbody.velocity.z * 3.6f);
+				Speedometer.SetSpeed (transform.position, Rigidbody.velocity.z * Common.MStoKPH);
 
 				Engine.RPM = Engine.CalcEngineRPM (Engine.currentGear, Rigidbody.velocity.z);
 				// Gear choice uses the RPM just calculated for the current gear.
@@ -608,8 +608,8 @@ public class CarController : MonoBehaviour{
 	{
 		if (!_finish) {
 			// While racing, speed never drops below 20 km/h (about 5.56 m/s).
-			if (_velocidad.z * 3.6f < 20.0f) {
-				_velocidad.z = 20.0f / 3.6f;
+			if (_velocidad.z * Common.MStoKPH < Common.VelocidadMinimaKPH) {
+				_velocidad.z = Common.VelocidadMinimaKPH / Common.MStoKPH;
 			}
 		}else{
 			// After the finish the bike may stop but never roll backwards.

@@ -80,7 +80,7 @@ public class GameModeConfiguration {
 	/// says.
 	/// </summary>
 	public int GetQuickmatchOpponentNumber(){
-		int nOpponents = BxWrapper.Instance.GetIntProperty("quickmatch_opponents", 3);
+		int nOpponents = BxWrapper.Instance.GetIntProperty("quickmatch_opponents", Common.QuickmatchOpponents);
 		if (Main.Instance.GhostBikeManager.PlayChallengeLocal) {
 			nOpponents = 1;
 		}

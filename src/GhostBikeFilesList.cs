@@ -131,7 +131,7 @@ public class GhostBikeFilesList : MonoBehaviour
 			filename = filteredlist [Random.Range (0, maxrange)];
 		}
 		else if (range > 20)
-			filename = HasFreeFile (Category, 0, 10) ? GetWorstGhostFileName (Category, range, Random.Range(0,10)) : string.Empty;
+			filename = HasFreeFile (Category, 0, Common.MaxGhostLocalTrafficSeeds) ? GetWorstGhostFileName (Category, range, Random.Range(0,Common.MaxGhostLocalTrafficSeeds)) : string.Empty;
 		else
 			filename = GetWorstGhostFileName (Category, range+2, trafficseed);
 		

@@ -59,7 +59,7 @@ public class GhostBikeManager : MonoBehaviour {
 	#region OPPONENTS GHOSTBIKE
 	int GetRandomGhostFileTrafficSeed()
 	{
-		return Random.Range(0, 10);
+		return Random.Range(0, Common.MaxGhostLocalTrafficSeeds);
 
 	}
 

@@ -72,8 +72,8 @@ public class IACarController : MonoBehaviour
         _cambioCarrilAutomatico = false;
         _lights.InitLights();
         //Guardo las posiciones antes de generar una lista de autos
-        _PosicionCarriles = new float[4];
-        for (int i = 0; i < 4; i++)
+        _PosicionCarriles = new float[Common.CantidadCarriles];
+        for (int i = 0; i < Common.CantidadCarriles; i++)
         {
             // Lanes are 2.5 apart, offset by _centroCarril: indices 0..3 give -3.75, -1.25, 1.25,
             // 3.75. Lane index 2 is the first lane at or right of 1.25, which setPosition uses to

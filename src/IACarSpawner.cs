@@ -230,7 +230,7 @@ public class IACarSpawner : MonoBehaviour
 		GameObject[] prefabs = PrefabsList.Instance.getIACarsList();
 		sRaceCar car = new sRaceCar();
 		car.z = lastZ + _raceRandom.Next(gap.Min, gap.Max + 1);
-		car.lane = _raceRandom.Next(0, 4);
+		car.lane = _raceRandom.Next(0, Common.CantidadCarriles);
 		car.displacement = ((float)_raceRandom.NextDouble() * 2f - 1f) * _laneDisplacement;
 		car.type = prefabs[_raceRandom.Next(0, prefabs.Length)].GetComponent<IACarController>().Type;
 		return car;
@@ -257,7 +257,7 @@ public class IACarSpawner : MonoBehaviour
 			GameObject car = _pool.getIACar();
 			if (car != null)
 			{
-				Place(car, Random.Range(0, 4), Random.Range(-_laneDisplacement, _laneDisplacement), _nextCarZ, true);
+				Place(car, Random.Range(0, Common.CantidadCarriles), Random.Range(-_laneDisplacement, _laneDisplacement), _nextCarZ, true);
 				_nextCarZ += Random.Range(Gap().Min, Gap().Max + 1);
 			}
 		}
@@ -265,7 +265,7 @@ public class IACarSpawner : MonoBehaviour
 		GameObject drunk = _pool.getDrunkDriver();
 		if (playerZ > _nextDrunkDriverZ && !drunk.GetComponent<IACarController>().getIsActive())
 		{
-			Place(drunk, Random.Range(0, 4), 0f, playerZ + _spawnDistance, true);
+			Place(drunk, Random.Range(0, Common.CantidadCarriles), 0f, playerZ + _spawnDistance, true);
 			_nextDrunkDriverZ = playerZ + _drunkDriverDistance;
 			GameMessenger.Broadcast(GameMessageType.drunkdriverspawn);
 		}

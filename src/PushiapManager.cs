@@ -313,25 +313,25 @@ public class PushiapManager
         switch (id)
         {
             case eStoreId.PackRewarded:
-                coins = BxWrapper.Instance.GetIntProperty("PackRewardedCoins", 150);
+                coins = BxWrapper.Instance.GetIntProperty("PackRewardedCoins", Common.PackRewardedCoins);
                 break;
             case eStoreId.PackCoins1:
-                coins = BxWrapper.Instance.GetIntProperty("PackOneCoins", 15000);
+                coins = BxWrapper.Instance.GetIntProperty("PackOneCoins", Common.PackOneCoins);
                 break;
             case eStoreId.PackCoins2:
-                coins = BxWrapper.Instance.GetIntProperty("PackTwoCoins", 66000);
+                coins = BxWrapper.Instance.GetIntProperty("PackTwoCoins", Common.PackTwoCoins);
                 break;
             case eStoreId.PackCoins3:
-                coins = BxWrapper.Instance.GetIntProperty("PackThreeCoins", 138000);
+                coins = BxWrapper.Instance.GetIntProperty("PackThreeCoins", Common.PackThreeCoins);
                 break;
             case eStoreId.PackCoins4:
-                coins = BxWrapper.Instance.GetIntProperty("PackFourCoins", 360000);
+                coins = BxWrapper.Instance.GetIntProperty("PackFourCoins", Common.PackFourCoins);
                 break;
             case eStoreId.StarterPack1:
-                coins = BxWrapper.Instance.GetIntProperty("StarterPack1_Coins", 25000);
+                coins = BxWrapper.Instance.GetIntProperty("StarterPack1_Coins", Common.StarterPack1_Coins);
                 break;
             case eStoreId.StarterPack2:
-                coins = BxWrapper.Instance.GetIntProperty("StarterPack2_Coins", 60000);
+                coins = BxWrapper.Instance.GetIntProperty("StarterPack2_Coins", Common.StarterPack2_Coins);
                 break;
         }
         return coins;
@@ -359,7 +359,7 @@ public class PushiapManager
 
     public int GetRevivePackLives()
     {
-        return BxWrapper.Instance.GetIntProperty("RevivesLivesPack", 150);
+        return BxWrapper.Instance.GetIntProperty("RevivesLivesPack", Common.RevivesLivesPack);
     }
 
     /// <summary>

@@ -132,8 +132,8 @@ public class RoadSpawner : MonoBehaviour
 	
 		// Both limits move by the segment length together, keeping the 400 gap: for example, after
 		// the first two spawns from Init, the front is 400 and the back is 0.
-		_backLimit += 200;
-		_frontLimit += 200;
+		_backLimit += Common.cLargoRoad;
+		_frontLimit += Common.cLargoRoad;
 	}
 
 	/// <summary>

@@ -79,7 +79,7 @@ public class UiRevive : MonoBehaviour
     private void InitTimer()
     {
         // Countdown length in seconds comes from the remote "ReviveUiTime" property, default 5.
-        _timer = BxWrapper.Instance.GetIntProperty("ReviveUiTime", 5);
+        _timer = BxWrapper.Instance.GetIntProperty("ReviveUiTime", Common.ReviveUiTime);
         _totalTime = _timer;
         _timerActive = true;
     }

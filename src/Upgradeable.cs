@@ -20,14 +20,14 @@ public class Upgradeable
     protected float maxUpgradeFactor
     {
         // Level 3 is the cap here and in nextUpgradeFactor.
-        get { return (1f+coeficiente*3); }
+        get { return (1f+coeficiente*Common.cMaxUpgrade); }
     }
 
     protected float nextUpgradeFactor
     {
         get { 
 			int nextLvl;
-			if(upgradeLevel == 3)
+			if(upgradeLevel == Common.cMaxUpgrade)
 				nextLvl = upgradeLevel;
 			else
 				nextLvl = upgradeLevel + 1;	
