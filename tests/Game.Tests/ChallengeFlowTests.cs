@@ -1,4 +1,4 @@
-// Challenge jobs through the screens and the race (jobs.md 34, 35, 43-47): the map opens UiChallenge, its rows start the races,
+// Challenges through the screens and the race: the map opens UiChallenge, its rows start the races,
 // the race's end talks to the server stand-in; revive and pause menus of the race.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Challenge jobs (shared/jobs.md 9, 27, 43-49): ChallengesWebService and the VELMENIX clients against the server stand-in.
+// Challenges: ChallengesWebService and the VELMENIX clients against the server stand-in.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -7,7 +7,7 @@ using UnityEngine.UI.Extensions;
 using Xunit;
 using static Steps;
 
-/// <summary>Issue 17: the garage's bike list, the paint swatches and the store's Remove-ads item, tapped as a user taps them.</summary>
+/// <summary>The garage's bike list, the paint swatches and the store's Remove-ads item, tapped as a user taps them.</summary>
 public class GarageTests : IDisposable
 {
     public void Dispose() => GameHost.Quit();

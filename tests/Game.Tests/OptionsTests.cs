@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: the options screen and the controls pop-up (sound, music, control scheme, back key).</summary>
+/// <summary>The options screen and the controls pop-up (sound, music, control scheme, back key).</summary>
 public class OptionsTests
 {
     [Fact]

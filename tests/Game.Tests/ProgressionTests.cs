@@ -1,4 +1,4 @@
-// Progression and garage jobs (jobs.md 12, 14, 15, 18, 25, 28, 39): the first-run demo race and menu tutorial, the first
+// Progression and the garage: the first-run demo race and menu tutorial, the first
 // play mode, the garage turntable, an IAP bike, the custom pack, the map's options and the cloud save.
 using System;
 using System.Collections.Generic;

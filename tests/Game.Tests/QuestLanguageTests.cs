@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 9: quests, language tables, cross-promotion.</summary>
+/// <summary>Quests, language tables, cross-promotion.</summary>
 public class QuestLanguageTests
 {
     static Quest Find(string id) => BxQuestManager.Instance.getQuesets().Find(q => q.Id == id);

@@ -1,4 +1,4 @@
-// Race-side jobs of round 2 (jobs.md 33, 36, 37, 52-54, 56-58, 60): riding input, the end of a session, weather,
+// The race side: riding input, the end of a session, weather,
 // ads, remote segment, analytics, adaptive ghosts, low-FPS culling and the debug panels, as the host joins them.
 using System;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Race scene jobs (jobs.md 29-37, 56, 59): Game, the spawners and the messenger, joined as the host's race scene joins them.
+// The race scene: Game, the spawners and the messenger, joined as the host's race scene joins them.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Riding (issue 13): the engine stand-in moves the bike the game's own code drives, answers its casts and sends its triggers.
+// Riding: the engine stand-in moves the bike the game's own code drives, answers its casts and sends its triggers.
 using UnityEngine;
 using Xunit;
 using static Steps;

@@ -1,4 +1,4 @@
-// The screens the game opens for the end of a race, the achievements and the challenges' lists (jobs.md 36, 40, 43).
+// The screens the game opens for the end of a race, the achievements and the challenges' lists.
 using System;
 using System.Collections.Generic;
 using System.Linq;

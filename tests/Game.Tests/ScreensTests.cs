@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 7: popups, the menu's first screen, the profile screen (through GuiManager and the host's prefabs).</summary>
+/// <summary>Popups, the menu's first screen, the profile screen (through GuiManager and the host's prefabs).</summary>
 public class ScreensTests
 {
     [Fact]

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Steps;
 
-// The services of issue 4 as the game drives them: Play Games login, rewarded video, billing, local notifications.
+// The services as the game drives them: Play Games login, rewarded video, billing, local notifications.
 public class ServicesTests
 {
 	static void Boot(string save = null, Action settings = null) => Assert.True(GameHost.Boot(save, settings));

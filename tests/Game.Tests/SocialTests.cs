@@ -1,4 +1,4 @@
-// The menu's shell and social jobs (shared/jobs.md 2, 8, 10, 11, 38, 40, 42, 48, 49, 50): UiPlay's buttons, the privacy page,
+// The menu's shell and social features: UiPlay's buttons, the privacy page,
 // rating and sharing, Play Games sign-in, achievements and the leaderboard, Facebook's login reward, invites, the challenges
 // badge and a start from a notification.
 using System;
@@ -50,7 +50,7 @@ public class SocialTests : IDisposable
 
     static void FacebookLogin() => Call<Facebook.Unity.ILoginResult>(cb => FacebookManagerRTTM.Instance.Login(cb));
 
-    // ---- job 2: the main menu ----
+    // ---- the main menu ----
     [Fact]
     public void MenuButtonsOpenTheirScreensAndTheScreensLeadBack()
     {
@@ -80,7 +80,7 @@ public class SocialTests : IDisposable
         Assert.Equal("UiGameOptions", GameHost.OpenScreens());
     }
 
-    // ---- job 8: privacy policy ----
+    // ---- privacy policy ----
     [Fact]
     public void PrivacyButtonOpensThePolicyPage()
     {
@@ -90,7 +90,7 @@ public class SocialTests : IDisposable
         Assert.Equal("https://privacy.example/privacy-policy/", Assert.Single(Host.OpenedUrls));   // remote url_privacy_policy unset: the default
     }
 
-    // ---- job 10: rate ----
+    // ---- rate ----
     [Fact]
     public void RateButtonOpensTheStorePageRemoteConfigNames()
     {
@@ -126,7 +126,7 @@ public class SocialTests : IDisposable
         Assert.Null(GameObject.Find("UiRate"));
     }
 
-    // ---- job 11: share ----
+    // ---- share ----
     [Fact]
     public void ShareButtonSharesTheMarketAddressNatively()
     {
@@ -138,7 +138,7 @@ public class SocialTests : IDisposable
         Assert.Equal(Market, share[2]);
     }
 
-    // ---- job 38: Play Games sign-in button ----
+    // ---- Play Games sign-in button ----
     [Fact]
     public void PlayGamesButtonSignsOutAndInAgainAndItsLightFollows()
     {
@@ -159,7 +159,7 @@ public class SocialTests : IDisposable
         Assert.Equal(Color.green, light.color);                         // ... and the one-second poll shows it
     }
 
-    // ---- job 40: achievements and leaderboard ----
+    // ---- achievements and leaderboard ----
     [Fact]
     public void RaceEndReportsAchievementsAndWholeKilometresToTheLeaderboard()
     {
@@ -235,7 +235,7 @@ public class SocialTests : IDisposable
         Assert.Equal("UiPlay", GameHost.OpenScreens());
     }
 
-    // ---- job 42: Facebook login reward ----
+    // ---- Facebook login reward ----
     [Fact]
     public void FacebookLoginOnTheMapPaysTheLoginReward()
     {
@@ -276,7 +276,7 @@ public class SocialTests : IDisposable
         Assert.Equal(before + reward, Coins);
     }
 
-    // ---- job 48: invites ----
+    // ---- invites ----
     [Fact]
     public void InviteSharesAShortLinkLeadingToThePlayer()
     {
@@ -313,7 +313,7 @@ public class SocialTests : IDisposable
         Assert.Equal(new[] { string.Empty }, Configuration.Instance.GetDynamicLinkIds());   // accepted once
     }
 
-    // ---- job 49: pending challenges badge ----
+    // ---- pending challenges badge ----
     [Fact]
     public void OldModeScreenShowsPendingChallengesAndItsReminderOnlyOnce()
     {
@@ -344,7 +344,7 @@ public class SocialTests : IDisposable
         return badge;
     }
 
-    // ---- job 50: opened from a notification ----
+    // ---- opened from a notification ----
     [Theory]
     [InlineData("NotificationChallenged", true, "UiChallenge")]
     [InlineData("NotificationChallengeFinished", true, "UiChallenge")]

@@ -1,4 +1,4 @@
-// Steps the job tests share: a race started as the map starts it, the player's coins, waits on the server stand-in, sign-in and challenges there.
+// Steps the tests share: a race started as the map starts it, the player's coins, waits on the server stand-in, sign-in and challenges there.
 using System;
 using System.Threading;
 using UnityEngine;

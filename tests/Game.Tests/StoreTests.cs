@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 using static Steps;
 
-/// <summary>Issue 5: the garage, the store, the daily gift and the cloud-save blob, through MyStore (with its
+/// <summary>The garage, the store, the daily gift and the cloud-save blob, through MyStore (with its
 /// StoragePlayerPrefs child, as example/GameHost builds it) and Configuration.</summary>
 public class StoreTests
 {

@@ -1,4 +1,4 @@
-// Two players' phones on one server stand-in folder (issue 15): starts one after another meet on the server, a challenge
+// Two players' phones on one server stand-in folder: starts one after another meet on the server, a challenge
 // and its result travel by push, and what the server keeps outlives its restart.
 using System;
 using System.Collections.Generic;
