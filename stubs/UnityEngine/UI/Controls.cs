@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: UnityEngine.UI controls (Button, Dropdown, InputField, ScrollRect) and Canvas; values kept, events fired.
+// Stands in for the Unity engine: UnityEngine.UI controls (Button, Dropdown, InputField, ScrollRect); values kept, events fired.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
