@@ -114,8 +114,6 @@ namespace VELMENIX.Social
                 return;
             }
 
-            m_getOrCreatePlayerCallback = callback;
-
             HttpRequest request = new HttpRequest(m_server + "/" + m_getOrCreatePlayerUrl);
             request.Parameter("player_id", playerId);
             request = Security.FillRequestWithSessionData(request, session);
@@ -135,8 +133,6 @@ namespace VELMENIX.Social
                 callback(null, error);
                 return;
             }
-
-            m_getOrCreatePlayerCallback = callback;
 
             HttpRequest request = new HttpRequest(m_server + "/" + m_getOrCreatePlayerUrl);
             if (!string.IsNullOrEmpty(ids.FacebookId))
