@@ -212,7 +212,9 @@ public class ChallengesWebService : MonoBehaviour
     {
         VELMENIXClient.instance.challenges.RequestPlayerActiveChallenges(m_localMatchmakingPlayer.PlayerId, 0, 10, (List<Challenge> challanges, VELMENIXError error) =>
         {
-            foreach (Challenge c in challanges ?? new List<Challenge>())
+            // An error comes with no list: the caller gets an empty one.
+            challanges = challanges ?? new List<Challenge>();
+            foreach (Challenge c in challanges)
             {
             }
 

@@ -269,7 +269,7 @@ public class UIChallengesController : MonoBehaviour
     
     void GetActiveChallengesCallback(List<Challenge> challenges)
     {  
-        foreach (Challenge c in challenges ?? new List<Challenge>())
+        foreach (Challenge c in challenges)
         {
 
             ChallengeCustomData ccd = new ChallengeCustomDataSerializer().Deserialize(c.CustomData);
