@@ -70,6 +70,11 @@ public class BikeDashboard : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        GameMessenger.RemoveListener(GameMessageType.changecamera, OnChangeCamera);
+    }
+
     void SetGPSMaterial()
     {
         // .material gives this renderer its own copy, so scrolling does not move other objects

@@ -77,6 +77,7 @@ public class RaceTests
         var ai = game.getOpponentBikeController().Single();
         Assert.Equal(eBike.HondaVt750, ai.BikeType);   // BikeSpawner's Hard bike
         Assert.NotNull(ai.GetComponent<CarRaceIA>());
+        Assert.Single(MessengerInternal.GetInvocationList<Action<int>>("changecamera"), d => d.Target is BikeDashboard);   // the AI's dashboard removed itself with its listener
         float before = Coins;
         Host.RunFrames(30);
         Drive(game, 55 + 3000 + 1);   // ahead of the Hard AI's faster bike at once
