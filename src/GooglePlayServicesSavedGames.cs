@@ -242,7 +242,7 @@ public class GooglePlayServicesSavedGames : MonoBehaviour
 	{
 
 		// The language and control settings are captured before anything is applied, then set
-		// again before the configuration bytes are applied.
+		// again after the configuration bytes are applied.
 		SystemLanguage lLang = Language.LanguageSettings.currenLanguage;
 		eControls lControls = Configuration.Instance.getControls();
 		int lControlesChanged = Configuration.Instance.GetControlsChanged();
@@ -250,13 +250,13 @@ public class GooglePlayServicesSavedGames : MonoBehaviour
 
 		Configuration.Instance.Time.setGPSLastSaveTime(pSavedGameData.LastSavedTime);
 		Configuration.Instance.Time.setTotalPlayedTime(pSavedGameData.PlayedTime);
+		Configuration.Instance.setByteSave(pSavedGameData.ConfigurationData);
 		Language.LanguageSettings.SetLanguage(lLang);
 		Configuration.Instance.setControls(lControls);
 		Configuration.Instance.SetControlsChanged(lControlesChanged);
 		if(lControlSelectionShowed)
 			Configuration.Instance.SetControlSelectionShowed();
 
-		Configuration.Instance.setByteSave(pSavedGameData.ConfigurationData);
 		// The store is cleared as the saved bytes are applied, then written to local storage.
 		MyStore.Instance.setByte(pSavedGameData.StoreData);
 		MyStore.Instance.SaveStorage();

@@ -269,14 +269,14 @@ public class SavedGamesManager : MonoBehaviour
 		Configuration.Instance.Time.setGPSLastSaveTime(pSavedGameData.LastSavedTime);
 		Configuration.Instance.Time.setTotalPlayedTime(pSavedGameData.PlayedTime);
 		
+		Configuration.Instance.setByteSave(pSavedGameData.ConfigurationData);
+		
 		// Restore and merge data
 		Language.LanguageSettings.SetLanguage(language);
 		Configuration.Instance.setControls(control);
 		Configuration.Instance.SetControlsChanged(selection);
 		if (controlsShowed) Configuration.Instance.SetControlSelectionShowed();
 	
-		Configuration.Instance.setByteSave(pSavedGameData.ConfigurationData);
-		
 		MyStore.Instance.setByte(pSavedGameData.StoreData); 
 		
 		Configuration.Instance.InitAdsEnabled();

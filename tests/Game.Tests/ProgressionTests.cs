@@ -340,6 +340,22 @@ public class ProgressionTests
     }
 
     [Fact]
+    public void CloudSaveLoadKeepsThisDevicesControlSelection()
+    {
+        Menu();
+        PlayerPrefs.SetInt("controlsSelectionShowed", 0);   // saved before the control selection was shown
+        Tap("UiPlay goConfiguration");
+        Tap("UiGameOptions SaveGame");
+        Tap("UiGenericPopUp OnPressYes");
+        Tap("UiGenericPopUp OnPressOk");
+
+        Configuration.Instance.SetControlSelectionShowed();
+        Tap("UiGameOptions OpenSavedGame");
+        Tap("UiGenericPopUp OnPressYes");
+        Assert.True(Configuration.Instance.GetControlSelectionShowed());
+    }
+
+    [Fact]
     public void CloudSaveAsksForTheSignInAndSavesNothingWhenItFails()
     {
         Menu(settings: () => GooglePlayGames.PlayGamesPlatform.SignInSucceeds = false);
