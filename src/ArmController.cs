@@ -65,14 +65,13 @@ public class ArmController : MonoBehaviour
 			}
 		}
 
-		// With no matching entry the animators are never fetched, and the calls below need
-		// _leftArmAnimator already set.
+		_leftArmAnimator = _leftArm.GetComponent<Animator>();
+		_rightArmAnimator = _rightArm.GetComponent<Animator>();
+		// With no matching entry the arms keep their own animator controllers.
 		if (animatorController != null) 
 		{
-			_leftArmAnimator = _leftArm.GetComponent<Animator>();
 			_leftArmAnimator.runtimeAnimatorController = animatorController;
 			
-			_rightArmAnimator = _rightArm.GetComponent<Animator>();
 			_rightArmAnimator.runtimeAnimatorController = animatorController;
 		}
 		
