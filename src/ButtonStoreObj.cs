@@ -110,6 +110,7 @@ public class ButtonStoreObj : MonoBehaviour
 		_button.SetActive (true);
 		_buttonVideo.SetActive (false);
 		_offerNotice.SetActive (false);
+		_isStarterPack = false;
 		ItemType = pItemType;
 		_quantityContainer.SetActive(ItemType != eStoreId.RemoveAds);
 		// The yellow quantity frame is the default; starter packs switch it to red further down.
@@ -221,8 +222,6 @@ public class ButtonStoreObj : MonoBehaviour
 			_price.text = string.Empty;
 		}
 		_index = pIndex;
-		// _isStarterPack is set here and never cleared, so a button reused for another type keeps
-		// the countdown and opens the starter popup.
 		if (ItemType == eStoreId.StarterPack1 || ItemType == eStoreId.StarterPack2)
 		{
 			_isStarterPack = true;
