@@ -56,12 +56,12 @@ public class DragMouseOrbit : MonoBehaviour
 
 		smoothTime = 2f;
 
+		gameObject.transform.position = new Vector3(-0.2000211f, 1.680671f, -7.085715f);
+		gameObject.transform.rotation = Quaternion.Euler(new Vector3(13.73f, 0, 0));
+
 		Vector3 angles = transform.eulerAngles;
 		rotationYAxis = angles.y;
 		rotationXAxis = angles.x;
-
-		gameObject.transform.position = new Vector3(-0.2000211f, 1.680671f, -7.085715f);
-		gameObject.transform.rotation = Quaternion.Euler(new Vector3(13.73f, 0, 0));
 	}
 
 	void LateUpdate()
