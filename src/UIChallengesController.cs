@@ -351,6 +351,7 @@ public class UIChallengesController : MonoBehaviour
                         c1.player = c.Player1;
                         c1.challenge = c;
                         c1.state = eChallegeState.play;
+                        c1.bike = ccd.p1_bike;
                         c1.avatar = null;
                         c1.name = c.Player1.Nickname;                       
                     }

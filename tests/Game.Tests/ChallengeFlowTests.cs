@@ -206,6 +206,18 @@ public class ChallengeFlowTests : IDisposable
     }
 
     [Fact]
+    public void ChallengeFromARiderWhoIsNoFriendShowsHisBike()
+    {
+        Boot();
+        Rider(Me);
+        foreach (var r in new[] { "fb-R1", "fb-R2", "fb-R3", "fb-R4" }) Rider(r);   // the random list's 4, so fb-X is not among them
+        Rider("fb-X");
+        Challenges(Me, 100f, eBike.VespaTurbo);
+        var row = ChallengeScreen(out _).Single(r => r.fbid == "fb-X");
+        Assert.Equal((true, eChallegeState.play, eBike.VespaTurbo), (row.isRandomPlayer, row.state, row.bike));
+    }
+
+    [Fact]
     public void ReceivedChallengeWhoseDownloadTimedOutLoadsTheRaceWhenPlayedAgain()
     {
         Boot();
