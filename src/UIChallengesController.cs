@@ -725,6 +725,8 @@ public class UIChallengesController : MonoBehaviour
                             c.state = eChallegeState.play;
                             eBikeCategory category = PrefabsList.Instance.getBike(Configuration.Instance.Bike.GetBike()).GetComponent<CarController>().BikeCategory;
                             c.ghostbike = Main.Instance.GhostBikeManager.GetGhostBikes(1, category)[0];
+                            // A random country, unless the player's data gives his own just below.
+                            c.ghostbike.Country = GhostBikeNameGenerator.Instance.GetRandomCountryCode();
 
                             if (c.player.Data != null && c.player.Data != string.Empty)
                             {
@@ -737,8 +739,6 @@ public class UIChallengesController : MonoBehaviour
                             }
 
                             c.bike = c.ghostbike.Bike;
-                            // This always replaces the country set from player data just above.
-                            c.ghostbike.Country = GhostBikeNameGenerator.Instance.GetRandomCountryCode();
                             c.ghostbike.PlayerName = c.player.Nickname;
                         }
 

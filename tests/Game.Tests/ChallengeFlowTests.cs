@@ -266,7 +266,7 @@ public class ChallengeFlowTests : IDisposable
         var game = RaceStarted();
         Assert.Equal(eRaceMode.Quickmatch, game.getRaceMode());
         GhostBike ghost = game.getOpponentBikeController().Single().GetComponent<GhostBikeController>().GetGhostBike();
-        Assert.Equal(("Nick fb-R1", data.ghostbike.Time, data.ghostbike.TrafficSeed), (ghost.PlayerName, ghost.Time, UnityEngine.Object.FindObjectOfType<IACarSpawner>().TrafficSeed));
+        Assert.Equal(("Nick fb-R1", "ES", data.ghostbike.Time, data.ghostbike.TrafficSeed), (ghost.PlayerName, ghost.Country, ghost.Time, UnityEngine.Object.FindObjectOfType<IACarSpawner>().TrafficSeed));
         RideToFinish(game);
         Assert.True(Host.RunUntil(() => GameObject.Find("UiGameOver") != null));
 
